@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fenlano
+{
+	/// <summary>
+	/// Coin pickup. All of its behaviour comes from Collectable.
+	/// </summary>
+	public class CollectableCoin : Collectable
+	{
+	}
+}

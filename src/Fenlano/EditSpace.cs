@@ -1,0 +1,12 @@
+namespace Fenlano
+{
+    /// <summary>
+    /// Pivot is value 0, the default space when none is set.
+    /// </summary>
+    public enum EditSpace
+    {
+        Pivot,
+        Parent,
+        World,
+    }
+}

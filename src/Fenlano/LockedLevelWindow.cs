@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.Events;
+using TMPro;
+
+namespace Fenlano
+{
+    /// <summary>
+    /// Notice with only an OK button that closes it.
+    /// </summary>
+    public class LockedLevelWindow : UIWindowScreen
+    {
+        public UIButton buttonOk;
+
+        protected override void Init()
+        {
+            base.Init();
+
+            buttonOk.AddListener(OnOkButton);
+        }
+
+        void OnOkButton()
+        {
+            Hide();
+        }
+    }
+}
