@@ -110,6 +110,7 @@ public static class AdController
     }
     public static void ShowInterstitial(InterstitialAdPlacement placement, AdController.ShowAdCallback callback, int lastUnlockedLevel = 0)
     {
+        interstitialAdCallback = callback;
         if (!CanShowInterstitial(placement, lastUnlockedLevel))
         {
             HandleShowInterstitialResult(ShowResult.Failed);
@@ -126,7 +127,6 @@ public static class AdController
         persistentAdData.markForSaving();
 
         Fenlano.SessionManager.SetSessionStatus(Fenlano.GameSessionStatus.InterstitialAd);
-        interstitialAdCallback = callback;
         ShowOptions options = new ShowOptions
         {
             resultCallback = HandleShowInterstitialResult
@@ -262,6 +262,7 @@ public static class AdController
                 + "\nTimeToRewarded before showing " + placement + " rewarded:" + playTimeToRewarded(placement));
         }
 
+        rewardedAdCallback = callback;
         if (!CanShowRewarded(placement))
         {
             HandleShowRewardedResult(ShowResult.Failed);
@@ -288,7 +289,6 @@ public static class AdController
                 break;
         }
         persistentAdData.markForSaving();
-        rewardedAdCallback = callback;
         ShowOptions options = new ShowOptions
         {
             resultCallback = HandleShowRewardedResult

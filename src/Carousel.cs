@@ -515,7 +515,7 @@ public class Carousel : MonoBehaviour,
 		switch (model) {
 
 		// Show unlock.
-		case Fenlano.FenlanoSphereModels.undefined:
+		case Fenlano.FenlanoSphereModels.none:
 			return "Locked";
 
 		// Show common name.

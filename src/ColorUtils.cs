@@ -1,14 +1,14 @@
 using UnityEngine;
 
 public static class ColorUtils {
-	public static Color SetAlpha(Color color, float alpha) {
+	public static Color SetAlpha(this Color color, float alpha) {
 		return new Color(color.r, color.g, color.b, alpha);
 	}
 
     /// <summary>
     /// Takes alpha as 0..255; 128 becomes about 0.502.
     /// </summary>
-    public static Color SetAlpha(Color color, int alpha)
+    public static Color SetAlpha(this Color color, int alpha)
     {
         return new Color(color.r, color.g, color.b, alpha / 255f);
     }

@@ -14,7 +14,7 @@ public class DebugDisabler : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		EnableOrDisableItems(enabled);
+		EnableOrDisableItems(isEnabled);
 	}
 	
 	// Update is called once per frame
@@ -39,9 +39,8 @@ public class DebugDisabler : MonoBehaviour
 	{
 		for(int i = 0; i < itemsToDisable.Length; i++)
 		{
-			// Objects follow isEnabled, not the enable argument; shadows flip only when enable is
-			// true.
-			itemsToDisable[i].SetActive(isEnabled);
+			// Shadows flip only when enable is true.
+			itemsToDisable[i].SetActive(enable);
 		}
 		if(enable)
 		{

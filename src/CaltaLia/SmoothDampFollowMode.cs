@@ -6,6 +6,7 @@ namespace CaltaLia
     {
         private float maxSpeed;
         private float smoothTime;
+        private Vector3 velocity = Vector3.zero;
 
         /// <summary>
         /// smoothTime is roughly the seconds to reach the target, and maxSpeed caps the speed in
@@ -19,7 +20,6 @@ namespace CaltaLia
 
         public Vector3 GetIntermediateValue(Vector3 current, Vector3 desired)
         {
-            Vector3 velocity = Vector3.zero;
             return Vector3.SmoothDamp(current, desired, ref velocity, smoothTime, maxSpeed);
         }
     }

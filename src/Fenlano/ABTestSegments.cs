@@ -27,5 +27,6 @@ namespace Fenlano
         LevelVersion7_NewUsers,
         NoShortcuts_NotSegmented,
         NoShortcuts_NewUsers,
+        PostXDevicesAuthorization_NotSegmented,
     }
 }

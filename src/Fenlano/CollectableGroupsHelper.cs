@@ -30,9 +30,7 @@ namespace Fenlano
 		{
 			Init();
 
-			// Allows groupIndex equal to COUNT, which lies one past the end of the array of length
-			// COUNT.
-			if (groupIndex >= 0 && groupIndex <= (int)CollectableGroups.COUNT)
+			if (groupIndex >= 0 && groupIndex < (int)CollectableGroups.COUNT)
 				return materials[groupIndex];
 			else
 				return defaultMaterial;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PostProcessing;
 using CaltaLia;
-using BraraNia;
 using System.Collections.Generic;
 using System.Collections;
 

@@ -390,11 +390,12 @@ namespace Fenlano {
 
 		#region IEconomy implementation
 		/// <summary>
-		/// Always returns false, even after granting RemoveAds.
+		/// Returns true once the product is granted.
 		/// </summary>
 		public bool BuyIAPProduct(IAPProductType product) {
 			if (product == IAPProductType.RemoveAds) {
 				BuyRemoveAds ();
+				return true;
 			}
 			return false;
 		}

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 namespace Fenlano {
+	public enum EditableMeshType { Collider, Renderer }
+
 	/// <summary>
 	/// Allows the building of a mesh step by step.
 	/// </summary>
@@ -44,6 +46,12 @@ namespace Fenlano {
 				triangles[i] = new List<int>();
 			}
         }
+
+		/// <summary>
+		/// Submeshes of the terrain shapes (ShapeFactory2D): one for the collider, four for the renderer.
+		/// </summary>
+		public EditableMesh (EditableMeshType type) : this(type == EditableMeshType.Collider ? 1 : 4) {
+		}
 
 		public EditableMesh (Mesh originalMesh) {
 			// Starts after the copied vertices, so new vertices get indices that don't clash with

@@ -22,7 +22,7 @@ namespace Fenlano
 
         void Update()
         {
-            if (fenlanoTarget.stateAir != FenlanoTargetAirState.False)
+            if (fenlanoTarget.stateAir != FenlanoTarget.StatesAir.GROUND)
             {
                 if (!startFallYSet)
                 {

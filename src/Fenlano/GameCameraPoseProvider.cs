@@ -65,7 +65,7 @@ namespace Fenlano
 				if (inAirView && inAirViewAscending) {
 					inAirViewAscending = false;
 				}
-			} else if (fenlanoTarget.stateAir == FenlanoTarget.StatesAir.GROUNDED) {
+			} else if (fenlanoTarget.stateAir == FenlanoTarget.StatesAir.GROUND) {
 				if (inAirView) {
 					EndAirView ();
 				}

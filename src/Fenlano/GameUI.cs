@@ -41,7 +41,7 @@ namespace Fenlano {
 			// Event fields are passed by value, so the screens get the handlers subscribed at this
 			// moment; handlers added after enabling are not seen until the next OnEnable.
 			pauseScreen.SetListeners(OnResume, OnQuit, OnRestart, OnSoundVolumeChanged, OnMusicVolumeChanged);
-			finishScreen.SetListeners(OnFinishQuit, OnFinishRestart);
+			finishScreen.SetListeners(OnFinishQuit, OnFinishRestart, null, null);
 		}
 
 		/// <summary>
@@ -144,7 +144,7 @@ namespace Fenlano {
 		}
 
 		public void ShowSpawnpointLabel (int spawnpointNumber = 0) {
-			labelInGameNotification.text = string.Format("<size=150%>Checkpoint</size>", spawnpointNumber.ToString());
+			labelInGameNotification.text = string.Format("<size=150%>Checkpoint {0}</size>", spawnpointNumber.ToString());
 			ShowLabelInGameNotification();
 		}
 

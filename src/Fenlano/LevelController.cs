@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using CaltaLia;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 namespace Fenlano
 {

@@ -17,7 +17,7 @@ namespace Fenlano {
             this.stateMachine.AddState(new StateMenu(this.stateMachine, dataObj));
             this.stateMachine.AddState(new StateGame(this.stateMachine, dataObj));
 
-            this.stateMachine.ChangeState(typeof(StateLoading), instant: false);
+            this.stateMachine.ChangeState(typeof(StateLoading), false);
         }
 
         void Update() {

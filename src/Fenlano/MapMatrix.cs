@@ -1,6 +1,5 @@
 namespace Fenlano{
     using UnityEngine;
-    using SimpleJSON;
     using CaltaLia;
 
     public class MapMatrix:IStorable{

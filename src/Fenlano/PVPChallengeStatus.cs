@@ -9,6 +9,7 @@ namespace Fenlano
         READY,
         PLAYED,
         CANCELED,
-        UNAVAILABLE
+        UNAVAILABLE,
+        NONE
     }
 }

@@ -12,5 +12,6 @@ namespace Fenlano
         FINISHED_WON_REWARD_NOT_COLLECTED,
         FINISHED_LOST_REWARD_NOT_COLLECTED,
         ASK_FOR_RETRY,
+        NONE,
     }
 }

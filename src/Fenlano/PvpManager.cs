@@ -257,7 +257,7 @@ namespace Fenlano
         long CalculateCloseTime()
         {
             int minutesToClose = winLoseRecords;
-            TimeSpan durationUntilBreak = new TimeSpan(0, 0, minutesToClose);
+            TimeSpan durationUntilBreak = new TimeSpan(0, minutesToClose, 0);
 
             return (TimeUtils.CurrentTime + durationUntilBreak).ToBinary();
         }
@@ -353,7 +353,7 @@ namespace Fenlano
                 case 1:
                     foreach (int levelID in userInventory.levelData.Keys)
                     {
-                        if (userInventory.levelData[1].GetBestTime() > 0.0001f &&
+                        if (userInventory.levelData[levelID].GetBestTime() > 0.0001f &&
                             levelID != pvpData.levelID &&
                             levelID > 1 &&
                             levelID < levelIdMax &&
@@ -364,7 +364,7 @@ namespace Fenlano
                 case 2:
                     foreach (int levelID in userInventory.levelData.Keys)
                     {
-                        if (userInventory.levelData[1].GetBestTime() > 0.0001f &&
+                        if (userInventory.levelData[levelID].GetBestTime() > 0.0001f &&
                             levelID != pvpData.levelID &&
                             levelID > 1 &&
                             levelID < levelIdMax &&
@@ -376,7 +376,7 @@ namespace Fenlano
                 case 3:
                     foreach (int levelID in userInventory.levelData.Keys)
                     {
-                        if (userInventory.levelData[1].GetBestTime() > 0.0001f &&
+                        if (userInventory.levelData[levelID].GetBestTime() > 0.0001f &&
                             levelID != pvpData.levelID &&
                             levelID > 1 &&
                             levelID < levelIdMax &&

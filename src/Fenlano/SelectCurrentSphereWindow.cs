@@ -108,7 +108,7 @@ namespace Fenlano
 
             // Clicks on an entry with no model are ignored; other clicks act like the select
             // button.
-            if (sphere.model == FenlanoSphereModels.None)
+            if (sphere.model == FenlanoSphereModels.none)
             {
                 return;
             }

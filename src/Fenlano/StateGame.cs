@@ -464,13 +464,13 @@ namespace Fenlano
 
                 MissionTypes missionType = shared.economy.GetMissionForLevel(levelID);
                 GameObjective gameObjective = new GameObjective();
-                gameObjective.Set(missionType);
+                gameObjective.Set(missionType, null);
 
                 StartSessionStatus sessionStatus = economy.StartSession(levelID, gameObjective, sphereSlotIndex);
 
                 // If a new session cannot be started the level is left instead, and no reset or
                 // countdown follows.
-                if (sessionStatus != StartSessionStatus.OK)
+                if (sessionStatus != StartSessionStatus.SUCCESS)
                 {
                     Debug.Log(string.Format("New session cannot be started ({0}). Quiting level...", sessionStatus));
                     startSession = false;

@@ -106,7 +106,7 @@ namespace Fenlano
 
 			shared.analyticsController.StartedGame(shared.economy.GetLastUnlockedLevelID());
 			
-			stateMachine.ChangeState (typeof(StateMenu), instant: false);
+			stateMachine.ChangeState (typeof(StateMenu), false);
 			shared.menuUI.GoToMap();
 
 			shared.analyticsController.AnalyticsOnboarding.LogAction (OnboardingActionType.AppLoaded, -1);

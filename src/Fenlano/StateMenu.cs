@@ -4,8 +4,6 @@ using DG.Tweening;
 
 namespace Fenlano
 {
-    using Stores;
-
     /// <summary>
     /// Map menu state: level details, sphere choice, replays, interstitial ads and the ad-removal
     /// purchase.
@@ -213,12 +211,12 @@ namespace Fenlano
         {
             MissionTypes missionType = shared.economy.GetMissionForLevel(levelID);
             GameObjective missionObjective = new GameObjective();
-            missionObjective.Set(missionType);
+            missionObjective.Set(missionType, null);
 
             // The game only starts when the economy accepts the session; any other status stays on
             // the map.
             StartSessionStatus sessionStatus = economy.StartSession(levelID, missionObjective, economy.GetSelectedSphereSlotIndex());
-            if (sessionStatus == StartSessionStatus.Success)
+            if (sessionStatus == StartSessionStatus.SUCCESS)
             {
                 GoToGame();
             }
@@ -227,12 +225,12 @@ namespace Fenlano
         private void StartWatchGameRecord(int levelID)
         {
             GameObjective missionObjective = new GameObjective();
-            missionObjective.Set(MissionTypes.watchRecording);
+            missionObjective.Set(MissionTypes.watchRecording, null);
 
             // A replay uses the watchRecording mission but still goes through the same session
             // start.
             StartSessionStatus sessionStatus = economy.StartSession(levelID, missionObjective, economy.GetSelectedSphereSlotIndex());
-            if (sessionStatus == StartSessionStatus.Success)
+            if (sessionStatus == StartSessionStatus.SUCCESS)
             {
                 shared.analyticsController.LogWatchRecord (levelID);
 				watchingRecording = true;
@@ -282,7 +280,7 @@ namespace Fenlano
             // The state change is deferred until the transition screen is fully shown.
             System.Action a = delegate
             {
-                stateMachine.ChangeState(typeof(StateGame), instant: false);
+                stateMachine.ChangeState(typeof(StateGame), false);
             };
 
             BeforeGoToGame();
@@ -383,8 +381,8 @@ namespace Fenlano
                 shared.economy.GetUserLevelDetails(levelID),
                 levelDef,
                 shared.fastestRaceManager.GetFastestRace(levelID, levelDef.levelVersion));
-			// The second listener is null, so that button has no handler.
-			shared.menuUI.levelDetailsWindow.SetListeners (OnLevelDetailsPlay, null, OnLevelDetailsWatchWR);
+			// The back and refresh listeners are null, so those buttons have no handler.
+			shared.menuUI.levelDetailsWindow.SetListeners (OnLevelDetailsPlay, null, OnLevelDetailsWatchWR, null);
 		}
 
 		private void OnCurrentSphereSelected(int sphereIndex)

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base of the project's own behaviours and of Singleton; it adds nothing to MonoBehaviour.
+/// </summary>
+public class CustomMonoBehaviour : MonoBehaviour
+{
+}

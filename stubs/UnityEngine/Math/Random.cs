@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Random: seeded pseudo-random numbers (fixed default seed, so runs repeat; InitState reseeds).
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random rng = new System.Random(0);
+        static int currentSeed;
+
+        public static void InitState(int seed) { currentSeed = seed; rng = new System.Random(seed); }
+        public static int seed { get => currentSeed; set => InitState(value); }
+
+        public static float value => (float)rng.NextDouble();
+        // Float version includes both ends, int version excludes max, as in Unity.
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * (float)(rng.Next(0, 0x1000001) / (double)0x1000000);
+        public static int Range(int minInclusive, int maxExclusive) => minInclusive < maxExclusive ? rng.Next(minInclusive, maxExclusive) : minInclusive > maxExclusive ? maxExclusive + 1 + rng.Next(0, minInclusive - maxExclusive) : minInclusive;
+    }
+}
