@@ -11,12 +11,16 @@ public class Line : MonoBehaviour
 
 	LineRenderer lineRenderer;
 
+	void Awake()
+	{
+		lineRenderer = GetComponent<LineRenderer>();
+	}
+
 	public void Initialise( Vector2 start, Vector2 end, float width, Color color )
 	{
 		this.start = start;
 		this.end = end;
 
-		lineRenderer = GetComponent<LineRenderer>();
 		lineRenderer.SetWidth( width, width );
 		lineRenderer.SetColors( color, color );
 		LateUpdate();

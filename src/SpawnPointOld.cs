@@ -7,9 +7,10 @@ using UnityEngine;
 public class SpawnPointOld : MonoBehaviour
 {
     /// <summary>
-    /// Set when the spawn point is placed at the level start rather than at a checkpoint.
+    /// Set when the spawn point is placed at the level start rather than at a checkpoint; true
+    /// until a spawn point is placed, so a level found in the scene spawns at its start.
     /// </summary>
-    public static bool isLevelStart;
+    public static bool isLevelStart = true;
 
     static SpawnPointOld instance;
 

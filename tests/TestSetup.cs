@@ -1,4 +1,56 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in is static: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Fenlano.Tests
+{
+    /// <summary>
+    /// Gives each test a fresh engine: every object destroyed, time at zero, and its own
+    /// persistent data folder (PlayerPrefs and saved JSON files).
+    /// </summary>
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly string dataPath;
+
+        protected EngineTest()
+        {
+            dataPath = Path.Combine(Path.GetTempPath(), "fenlano-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataPath);
+            EngineLoop.Reset(dataPath);
+            Input.ResetInputState();
+            StaleHandlers.Detach();
+        }
+
+        public virtual void Dispose()
+        {
+            EngineLoop.Reset(dataPath);
+            try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>
+    /// A new launch has no handlers on the game's static events but AdController's static ones,
+    /// which its static constructor adds once per process: drops what earlier tests' objects left.
+    /// </summary>
+    static class StaleHandlers
+    {
+        public static void Detach()
+        {
+            foreach (var (type, name) in new[] { (typeof(SessionManager), "OnApplicationEnteredBackground"),
+                (typeof(SessionManager), "OnApplicationResumed"), (typeof(RemoteSettings), "Updated") })
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+                var handlers = (Delegate)field.GetValue(null);
+                foreach (Delegate d in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+                    if (d.Target != null)
+                        handlers = Delegate.Remove(handlers, d);
+                field.SetValue(null, handlers);
+            }
+        }
+    }
+}

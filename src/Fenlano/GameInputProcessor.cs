@@ -291,6 +291,7 @@ namespace Fenlano
             if (keyboardInput != null)
             {
                 keyboardInput.OnKeyStay -= OnKeyStay;
+                keyboardInput.ResetTrackedKeys();
             }
 
             if (dPadInput != null)

@@ -55,11 +55,15 @@ namespace DG.Tweening
             if (!started && to < delay) { time = to; return; }
             if (!started) { started = true; Startup(); Call(onStart); }
             float p = Math.Max(0f, to - delay);
-            if (to >= time) Forward(p, update, reachesEnd);
+            int steps = 0;
+            if (to >= time) steps = Forward(p, update, reachesEnd);
             else Backward(p);
             time = to;
             if (!active) return;   // killed by one of its own callbacks
             Call(onUpdate);
+            // As in DOTween, step callbacks fire after OnUpdate and before OnComplete.
+            for (int i = 0; i < steps && active; i++) Call(onStepComplete);
+            if (!active) return;
             if (reachesEnd && !complete)
             {
                 complete = true;
@@ -77,19 +81,19 @@ namespace DG.Tweening
             else Apply(local, forward, update);
         }
 
-        void Forward(float p, bool update, bool reachesEnd)
+        int Forward(float p, bool update, bool reachesEnd)
         {
-            while (true)
+            for (int steps = 0; ; )
             {
                 bool last = duration <= 0f || (loops >= 0 && completedLoops >= loops - 1) || (isNested && loops < 0);
                 if (duration > 0f && (last ? !reachesEnd : p < (completedLoops + 1) * duration))
                 {
                     ApplyLoop(Math.Min(duration, p - completedLoops * duration), true, update);
-                    return;
+                    return steps;
                 }
                 ApplyLoop(duration, true, update);
-                Call(onStepComplete);
-                if (last || !active) return;
+                steps++;
+                if (last || !active) return steps;
                 completedLoops++;
                 NewLoop();
             }

@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.Application, PlayerPrefs (kept in a file under persistentDataPath), Debug (writes to the console) and UnityException.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -36,7 +34,10 @@ namespace UnityEngine
         }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
+        static bool s_IsEditor;
+        public static bool isEditor { get { return s_IsEditor; } }
+        // The stand-in plays a device build; a test may play the editor for editor-only tools.
+        public static void SetEditorForTest(bool editor) { s_IsEditor = editor; }
         // The game is built for phones; the stand-in plays the Android player.
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string version { get { return "1.0.0"; } }

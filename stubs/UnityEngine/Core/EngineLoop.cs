@@ -1,8 +1,7 @@
-// Stand-in for Unity's player loop: the host calls EngineLoop.RunFrame to run one frame (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy) with Time moving by fixed 1/60 s steps.
+// Stand-in for Unity's player loop: the host calls EngineLoop.RunFrame to run one frame (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI once, end of frame, Destroy) with Time moving by fixed 1/60 s steps.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -38,6 +37,8 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Phase.Update);
             CallAll("LateUpdate");
+            CallAll("OnGUI");
+            GUI.EndGUIPass();
             ResumeCoroutines(Phase.EndOfFrame);
             RunDestroys();
         }

@@ -85,7 +85,14 @@ namespace UnityEngine
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in CopiedFields(from.GetType()))
-                f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+                f.SetValue(to, CopyValue(f.GetValue(from), map, 0) ?? NewIfSerializableClass(f.FieldType));
+        }
+
+        // Unity's deserializer never leaves a field of a [Serializable] class null: the copy gets a fresh instance.
+        static object NewIfSerializableClass(Type t)
+        {
+            bool plainClass = t.IsClass && t != typeof(string) && !t.IsArray && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t);
+            return plainClass && IsSerializableType(t, false) ? NewInstance(t) : null;
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map, int depth)

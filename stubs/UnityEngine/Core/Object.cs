@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.Object and ScriptableObject: names, instance ids, Unity's null rules for destroyed objects, Instantiate clones, Destroy, Find.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {

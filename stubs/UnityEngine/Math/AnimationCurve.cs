@@ -17,7 +17,7 @@ namespace UnityEngine
     {
         public Keyframe[] keys;
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time)); }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone(); Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time)); }
         public AnimationCurve() : this(new Keyframe[0]) { }
 
         public float Evaluate(float time)
@@ -36,6 +36,5 @@ namespace UnityEngine
             return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * k0.outTangent * dt
                  + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
         }
-
     }
 }
