@@ -208,10 +208,12 @@ namespace Fenlano.Tests
             Assert.Equal(0, shared.economy.GetGameTime());
             Assert.Equal(1f, Time.timeScale);
 
-            // Quit from the pause screen during the new countdown (a paused run holds timeScale at
-            // 0, and the transition's fade would not advance: see the report).
+            // Quit from the pause screen of a run in progress: time stands still, yet the
+            // transition out runs on DOTween's time-scale-independent default.
+            Seconds(4f);
+            Assert.True(shared.economy.GetGameTime() > 0);
             GameUI.pauseButton.button.onClick.Invoke();
-            Assert.True(GameUI.pauseScreen.isVisible);
+            Assert.Equal(0f, Time.timeScale);
             GameUI.pauseScreen.buttonPrimary.button.onClick.Invoke();
             Seconds(1f);
             Assert.IsType<StateMenu>(sm.CurrentState);

@@ -10,10 +10,23 @@ namespace DG.Tweening
         static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenComponent component;
 
+        // DOTween takes its defaults from the project's DOTweenSettings in Resources (here its JSON form).
+        public static bool defaultTimeScaleIndependent = LoadSettings().defaultTimeScaleIndependent;
+
+        [Serializable]
+        class Settings { public bool defaultTimeScaleIndependent; }
+
+        static Settings LoadSettings()
+        {
+            TextAsset asset = Resources.Load<TextAsset>("DOTweenSettings");
+            return asset == null ? new Settings() : JsonUtility.FromJson<Settings>(asset.text);
+        }
+
         internal static T Register<T>(T t) where T : Tween
         {
             // The hidden object is made again when it was destroyed (EngineLoop.Reset destroys everything).
             if (component == null) component = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
+            t.unscaled = defaultTimeScaleIndependent;
             tweens.Add(t);
             return t;
         }
