@@ -14,7 +14,6 @@ namespace Fenlano
         /// </summary>
         private const int upgradeLevelsPerVisualLevel = 3;
         private const int maxVisualLevel = 5;
-        private static readonly string[] environmentNames = { "The Meadows", "The Canyon", "The Glacier", "The Summit" };
 
         /// <summary>
         /// Trims the name; an empty or missing name becomes "Player" and four random digits.
@@ -97,14 +96,10 @@ namespace Fenlano
         }
 
         /// <summary>
-        /// The display name of a 1-based arena; arenas past the list are named "Arena N".
+        /// The display name of a 1-based arena.
         /// </summary>
         public static string GetEnvironmentFullName(int arenaNumber)
         {
-            if (arenaNumber >= 1 && arenaNumber <= environmentNames.Length)
-            {
-                return environmentNames[arenaNumber - 1];
-            }
             return string.Format("Arena {0}", arenaNumber);
         }
     }
