@@ -22,7 +22,6 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; private set; }
         public bool availableToPurchase { get; internal set; }
-        public bool hasReceipt { get { return receipt != null; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
         internal Product(ProductDefinition definition) { this.definition = definition; availableToPurchase = true; }
@@ -32,7 +31,6 @@ namespace UnityEngine.Purchasing
     {
         readonly List<Product> products;
         internal ProductCollection(List<Product> products) { this.products = products; }
-        public Product[] all { get { return products.ToArray(); } }
         public Product WithID(string id) { return products.FirstOrDefault(p => p.definition.id == id); }
     }
 

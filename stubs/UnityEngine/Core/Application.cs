@@ -117,26 +117,18 @@ namespace UnityEngine
             lock (s_Lock) w.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
         }
         public static void Log(object message) { Write(Console.Out, "", message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write(Console.Error, "Warning: ", message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(Console.Error, "Error: ", message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write(Console.Error, "Exception: ", exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
 
         // Nothing is drawn.
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 }

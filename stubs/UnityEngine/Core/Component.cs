@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject?.m_Transform; } }
-        public string tag { get { return m_GameObject?.tag; } set { m_GameObject.tag = value; } }
         internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
         internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
         public bool CompareTag(string tag) { return m_GameObject != null && m_GameObject.CompareTag(tag); }

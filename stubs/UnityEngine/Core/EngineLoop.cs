@@ -257,7 +257,6 @@ namespace UnityEngine
     {
         internal bool m_Done = true;
         public virtual bool isDone { get { return m_Done; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public static class Time

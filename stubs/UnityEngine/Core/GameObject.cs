@@ -9,7 +9,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_All = new List<GameObject>();
         internal readonly List<Component> m_Components = new List<Component>();
         internal Transform m_Transform;
-        internal bool m_DontDestroyOnLoad, m_IsAsset;
+        internal bool m_IsAsset;
         bool m_ActiveSelf = true;
 
         public GameObject() : this("New Game Object") { }
@@ -88,8 +88,7 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(componentType)) return ReplaceTransform(componentType);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)FieldRules.NewInstance(componentType);
             Attach(c);
             if (c is MonoBehaviour mb)

@@ -45,18 +45,10 @@ namespace UnityEngine
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
         }
-        public static Object Instantiate(Object original) { CheckOriginal(original); return Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { CheckOriginal(original); return Clone(original, parent, instantiateInWorldSpace, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { CheckOriginal(original); return Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { CheckOriginal(original); return Clone(original, parent, true, position, rotation); }
+        public static Object Instantiate(Object original) { CheckOriginal(original); return Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        static Object Clone(Object original)
         {
             GameObject sourceGo = original as GameObject ?? (original as Component)?.gameObject;
             if (sourceGo == null)
@@ -71,8 +63,6 @@ namespace UnityEngine
             GameObject root = GameObject.CloneTree(sourceGo, map, pairs);
             foreach (var p in pairs) FieldRules.CopyFields(p.Key, p.Value, map);
             root.name = sourceGo.name + "(Clone)";
-            if (parent != null) root.transform.SetParentCore(parent, worldStays);
-            if (position.HasValue) { root.transform.position = position.Value; root.transform.rotation = rotation.Value; }
             if (root.activeInHierarchy) root.PropagateActive(true);
             return original is GameObject ? root : map[original];
         }
@@ -96,12 +86,6 @@ namespace UnityEngine
             m_Destroyed = true;
             Messages.Send(this, "OnDisable");
             Messages.Send(this, "OnDestroy");
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
         // ---- Find (active objects only, as Unity does)

@@ -27,7 +27,6 @@ namespace UnityEngine
                 return m_Text;
             }
         }
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
         public override string ToString() { return text; }
     }
 

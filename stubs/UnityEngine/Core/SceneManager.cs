@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SceneManagement: no scene assets exist, so a load only records the scene and, in Single mode, destroys every object not kept by DontDestroyOnLoad (on the next frame, as Unity loads).
+// Stand-in for UnityEngine.SceneManagement: no scene assets exist, so a load only records the scene and, in Single mode, destroys every root object (on the next frame, as Unity loads).
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
@@ -25,7 +25,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Request(new Scene(sceneName, sceneName == FirstScene ? 0 : -1), mode); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= sceneCountInBuildSettings)
@@ -49,7 +48,7 @@ namespace UnityEngine.SceneManagement
             s_Pending = null;
             if (s_PendingMode == LoadSceneMode.Additive) return;
             foreach (GameObject go in GameObject.s_All.ToArray())
-                if (go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad) go.DestroyNow();
+                if (go.m_Transform.m_Parent == null) go.DestroyNow();
             s_Active = scene;
         }
 

@@ -6,10 +6,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random(0);
-        static int currentSeed;
 
-        public static void InitState(int seed) { currentSeed = seed; rng = new System.Random(seed); }
-        public static int seed { get => currentSeed; set => InitState(value); }
+        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         public static float value => (float)rng.NextDouble();
         // Float version includes both ends, int version excludes max, as in Unity.

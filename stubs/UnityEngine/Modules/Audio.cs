@@ -33,14 +33,12 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = Mathf.Clamp(value, -3f, 3f); } }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float spatialBlend { get; set; }
         public float panStereo { get; set; }
         public float spread { get; set; }
         public float dopplerLevel { get; set; } = 1f;
         public bool bypassReverbZones { get; set; }
         public AudioRolloffMode rolloffMode { get; set; }
-        public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
 
         float Elapsed { get { return (m_State == State.Paused ? m_PausedAt : Time.time) - m_Start; } }
@@ -67,8 +65,6 @@ namespace UnityEngine
         public void Play() { m_State = State.Playing; m_Start = Time.time; }
         public void PlayDelayed(float delay) { m_State = State.Playing; m_Start = Time.time + delay; }
         public void Stop() { m_State = State.Stopped; m_OneShotEnd = float.NegativeInfinity; }
-        public void Pause() { if (m_State == State.Playing) { m_PausedAt = Time.time; m_State = State.Paused; } }
-        public void UnPause() { if (m_State == State.Paused) { m_Start += Time.time - m_PausedAt; m_State = State.Playing; } }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         // A one-shot plays beside the source's own clip; one with no length is over at once.
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -76,23 +72,9 @@ namespace UnityEngine
             if (clip == null) { Debug.LogError("PlayOneShot was called with a null AudioClip."); return; }
             m_OneShotEnd = Math.Max(m_OneShotEnd, Time.time + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
         }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
-            if (clip == null) return;
-            GameObject go = new GameObject("One shot audio");
-            go.transform.position = position;
-            AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = clip; source.volume = volume; source.spatialBlend = 1f;
-            source.Play();
-            Destroy(go, clip.length);
-        }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public sealed class AudioListener : Behaviour { }
 
     public static class AudioSettings
     {
@@ -106,53 +88,26 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
-        internal readonly List<AudioMixerGroup> m_Groups = new List<AudioMixerGroup>();
-        readonly List<AudioMixerSnapshot> m_Snapshots = new List<AudioMixerSnapshot>();
 
         public AudioMixer() : this("AudioMixer") { }
-        public AudioMixer(string name) { this.name = name; new AudioMixerGroup(this, "Master"); }
+        public AudioMixer(string name) { this.name = name; }
 
         public AudioMixerSnapshot currentSnapshot { get; internal set; }
 
         // Exposed parameters keep the value set; one never set reads as not found.
         public bool SetFloat(string name, float value) { m_Values[name] = value; return true; }
         public bool GetFloat(string name, out float value) { return m_Values.TryGetValue(name, out value); }
-
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            AudioMixerSnapshot s = m_Snapshots.Find(x => x.name == name);
-            if (s == null) { s = new AudioMixerSnapshot(this, name); m_Snapshots.Add(s); }
-            return s;
-        }
-        // Groups whose path (here their name) contains subPath; "Master" names the root.
-        public AudioMixerGroup[] FindMatchingGroups(string subPath)
-        {
-            if (string.IsNullOrEmpty(subPath)) return m_Groups.ToArray();
-            return m_Groups.FindAll(g => g.name.IndexOf(subPath, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
-        }
-        // The snapshot with the largest weight becomes the current one.
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-        {
-            int best = -1;
-            for (int i = 0; i < snapshots.Length && i < weights.Length; i++) if (best < 0 || weights[i] > weights[best]) best = i;
-            if (best >= 0) currentSnapshot = snapshots[best];
-        }
     }
 
     public class AudioMixerGroup : Object
     {
         public AudioMixer audioMixer { get; private set; }
-        public AudioMixerGroup(AudioMixer mixer, string name)
-        {
-            this.name = name; audioMixer = mixer;
-            if (mixer != null) mixer.m_Groups.Add(this);
-        }
+        public AudioMixerGroup(AudioMixer mixer, string name) { this.name = name; audioMixer = mixer; }
     }
 
     public class AudioMixerSnapshot : Object
     {
         public AudioMixer audioMixer { get; private set; }
-        public AudioMixerSnapshot(AudioMixer mixer, string name) { this.name = name; audioMixer = mixer; }
         public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.currentSnapshot = this; }
     }
 }

@@ -52,13 +52,11 @@ namespace UnityEngine
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
         // A button reports a click only when a test clicked its text for this frame's GUI pass.
         static readonly List<string> s_Clicks = new List<string>();
         public static void ClickForTest(string text) { s_Clicks.Add(text); }
         internal static void EndGUIPass() { s_Clicks.Clear(); }
         public static bool Button(Rect position, string text) { return s_Clicks.Remove(text); }
-        public static bool Button(Rect position, string text, GUIStyle style) { return s_Clicks.Remove(text); }
         public static string TextField(Rect position, string text) { return text; }
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return selected; }
         public static void BeginGroup(Rect position) { }

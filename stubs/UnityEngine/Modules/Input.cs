@@ -69,7 +69,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { Button b = Get(key); return b != null && Recent(b.upFrame); }
         public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
         public static bool GetMouseButton(int button) { return GetKey(MouseKey(button)); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(MouseKey(button)); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(MouseKey(button)); }
@@ -125,9 +124,6 @@ namespace UnityEngine
         }
         public static void SetMouseButton(int button, bool pressed) { SetKey(MouseKey(button), pressed); }
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-        public static void SetMouseScrollDelta(Vector2 delta) { mouseScrollDelta = delta; }
-        public static void SetMousePresent(bool present) { mousePresent = present; }
-        public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
         public static void SetTouches(params Touch[] touches) { s_Touches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
         // Back to no key, button, touch or axis input and the mouse at the origin.
         public static void ResetInputState()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mesh, MeshFilter and CombineInstance: vertex data is held; normals, bounds and combining are computed for real.
+// Stand-in for UnityEngine.Mesh, MeshFilter and CombineInstance: vertex data is held; bounds and combining (normals included) are computed for real.
 using System;
 using System.Collections.Generic;
 
@@ -25,19 +25,7 @@ namespace UnityEngine
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = Copy(value); } }
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = Copy(value); } }
         public Vector2[] uv { get { return GetUV(0); } set { m_UVs[0] = Copy(value); } }
-        public Vector2[] uv2 { get { return GetUV(1); } set { m_UVs[1] = Copy(value); } }
         public Color32[] colors32 { get { return (Color32[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
-        public Color[] colors
-        {
-            get { return Array.ConvertAll(m_Colors, c => (Color)c); }
-            set { m_Colors = value == null ? new Color32[0] : Array.ConvertAll(value, c => (Color32)c); }
-        }
-        // All submeshes' indices in a row, as Unity's triangles property; setting it leaves one submesh.
-        public int[] triangles
-        {
-            get { var all = new List<int>(); foreach (var s in m_SubMeshes) all.AddRange(s); return all.ToArray(); }
-            set { m_SubMeshes = new List<int[]> { Copy(value) }; RecalculateBounds(); }
-        }
         public int subMeshCount
         {
             get { return m_SubMeshes.Count; }
@@ -66,7 +54,6 @@ namespace UnityEngine
         public void SetUVs(int channel, List<Vector2> uvs) { m_UVs[channel] = uvs.ToArray(); }
 
         public int[] GetTriangles(int submesh) { CheckSubMesh(submesh); return (int[])m_SubMeshes[submesh].Clone(); }
-        public void SetTriangles(int[] triangles, int submesh) { SetTriangles(triangles, submesh, true); }
         public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh, true); }
         public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
         {
@@ -89,21 +76,6 @@ namespace UnityEngine
             Vector3 min = m_Vertices[0], max = m_Vertices[0];
             foreach (var v in m_Vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
             var b = new Bounds(); b.SetMinMax(min, max); bounds = b;
-        }
-
-        // Area-weighted face normals summed at each vertex (vertices are not welded, as in Unity).
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            foreach (var tris in m_SubMeshes)
-                for (int i = 0; i + 2 < tris.Length; i += 3)
-                {
-                    Vector3 a = m_Vertices[tris[i]], b = m_Vertices[tris[i + 1]], c = m_Vertices[tris[i + 2]];
-                    Vector3 f = Vector3.Cross(b - a, c - a);
-                    n[tris[i]] += f; n[tris[i + 1]] += f; n[tris[i + 2]] += f;
-                }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
         }
 
         // Vertices and normals are carried through each instance's matrix; one submesh per instance unless merged.

@@ -18,16 +18,13 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
-            public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
-            public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
-            public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
             public int maxParticles { get { return m_System.m_MaxParticles; } set { m_System.m_MaxParticles = Math.Max(0, value); } }
             public float startLifetimeMultiplier { get { return m_System.m_StartLifetime; } set { m_System.m_StartLifetime = value; } }
             public float startSizeMultiplier { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
         }
 
-        float m_Duration = 5f, m_StartLifetime = 5f, m_StartSize = 1f, m_StartSpeed = 5f;
-        bool m_Loop = true, m_PlayOnAwake = true;
+        float m_Duration = 5f, m_StartLifetime = 5f, m_StartSize = 1f;
+        bool m_Loop = true;
         int m_MaxParticles = 1000;
         bool m_Playing, m_Paused;
         float m_PlayStart, m_LastAged;
@@ -57,9 +54,7 @@ namespace UnityEngine
                 return m_Playing && !m_Paused;
             }
         }
-        public bool isPaused { get { return m_Paused; } }
         public int particleCount { get { Age(); return m_Particles.Count; } }
-        public float time { get { return m_Playing ? Time.time - m_PlayStart : 0f; } set { m_PlayStart = Time.time - value; } }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
@@ -76,7 +71,6 @@ namespace UnityEngine
                 ps.m_Playing = true; ps.m_Paused = false;
             }
         }
-        public void Pause(bool withChildren = true) { foreach (var ps in Systems(withChildren)) { ps.Age(); ps.m_Paused = true; } }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { foreach (var ps in Systems(withChildren)) { ps.m_Playing = false; ps.m_Paused = false; } }
         public void Clear(bool withChildren = true) { foreach (var ps in Systems(withChildren)) ps.m_Particles.Clear(); }
@@ -84,13 +78,6 @@ namespace UnityEngine
         {
             foreach (var ps in Systems(withChildren)) if (ps.isPlaying || ps.particleCount > 0) return true;
             return false;
-        }
-        // Emitted particles start at the system's position, moving along its forward axis.
-        public void Emit(int count)
-        {
-            Age();
-            for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++)
-                m_Particles.Add(new Particle { position = transform.position, velocity = transform.forward * m_StartSpeed, remainingLifetime = m_StartLifetime });
         }
         public int GetParticles(Particle[] particles)
         {

@@ -11,7 +11,6 @@ namespace UnityEngine.Networking
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -23,7 +22,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] received;
-        public byte[] data { get { return received; } }
         public string text { get { return received == null ? string.Empty : Encoding.UTF8.GetString(received); } }
         public void Dispose() { }
     }

@@ -30,8 +30,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject { get { return selected; } }
-
         public void SetSelectedGameObject(GameObject selected)
         {
             if (selected == this.selected) return;

@@ -79,8 +79,6 @@ namespace UnityEngine.UI
     [ExecuteInEditMode]
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
     {
-        public Graphic graphic { get { return GetComponent<Graphic>(); } }
-
         public virtual void ModifyMesh(Mesh mesh)
         {
             using (var vh = new VertexHelper(mesh))
