@@ -19,7 +19,6 @@ namespace Fenlano.Tests
             prefab.AddComponent<SessionManager>();
             ResourceHandler.LoadSessionManager();
             AdController.Init();
-            StaleHandlers.Detach();
             // AdController keeps its data in a static field: every test starts from a fresh install's values.
             FreshAdData();
         }
