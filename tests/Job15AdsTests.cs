@@ -14,10 +14,7 @@ namespace Fenlano.Tests
         public Job15AdsTests()
         {
             ResetServices();
-            var prefab = new GameObject("SessionManagerPrefab");
-            Resources.AddAsset("Prefabs/SessionManager", prefab);
-            prefab.AddComponent<SessionManager>();
-            ResourceHandler.LoadSessionManager();
+            Job20SessionTests.LoadSessionManager();
             AdController.Init();
             // AdController keeps its data in a static field: every test starts from a fresh install's values.
             FreshAdData();

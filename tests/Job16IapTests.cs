@@ -13,10 +13,7 @@ namespace Fenlano.Tests
 
         public Job16IapTests()
         {
-            var prefab = new GameObject("SessionManagerPrefab");
-            Resources.AddAsset("Prefabs/SessionManager", prefab);
-            prefab.AddComponent<SessionManager>();
-            ResourceHandler.LoadSessionManager();
+            Job20SessionTests.LoadSessionManager();
             economy.Init();
             // As StateLoading.LoadIAP wires it.
             iap = IAPWrapper.Instance;

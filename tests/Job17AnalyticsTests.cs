@@ -30,10 +30,7 @@ namespace Fenlano.Tests
         static AnalyticsController Launch()
         {
             UserPrefs.Init();
-            var prefab = new GameObject("SessionManagerPrefab");
-            Resources.AddAsset("Prefabs/SessionManager", prefab);
-            prefab.AddComponent<SessionManager>();
-            ResourceHandler.LoadSessionManager();
+            Job20SessionTests.LoadSessionManager();
             StaleHandlers.Detach();
             AnalyticsController analytics = AnalyticsController.Init();
             analytics.AnalyticsOnboarding.LogAction(OnboardingActionType.AppStarted, -1);
