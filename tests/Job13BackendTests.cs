@@ -35,15 +35,21 @@ namespace Fenlano.Tests
         }
 
         // A device: its own prefs folder and the Backend prefab as StateLoading.LoadBackend loads it.
+        /// <summary>The "Prefabs/Backend" prefab, loaded as StateLoading.LoadBackend does.</summary>
+        internal static Backend LoadBackend()
+        {
+            var prefab = new GameObject("BackendPrefab");
+            Resources.AddAsset("Prefabs/Backend", prefab);
+            prefab.AddComponent<Backend>();
+            return ResourceHandler.LoadBackend();
+        }
+
         Backend NewDevice(string name)
         {
             string path = Path.Combine(dataPath, name);
             Directory.CreateDirectory(path);
             EngineLoop.Reset(path);
-            var prefab = new GameObject("BackendPrefab");
-            Resources.AddAsset("Prefabs/Backend", prefab);
-            prefab.AddComponent<Backend>();
-            Backend backend = ResourceHandler.LoadBackend();
+            Backend backend = LoadBackend();
             indicator = new GameObject("Loading");
             indicator.SetActive(false);
             backend.SetLoadingIndicator(indicator);

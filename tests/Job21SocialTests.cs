@@ -24,10 +24,7 @@ namespace Fenlano.Tests
             economy.Init();
             economy.SetPlayerName(playerName);
             shared.SetEconomy(economy);
-            var prefab = new GameObject("BackendPrefab");
-            Resources.AddAsset("Prefabs/Backend", prefab);
-            prefab.AddComponent<Backend>();
-            backend = ResourceHandler.LoadBackend();
+            backend = Job13BackendTests.LoadBackend();
             shared.SetBackend(backend);
             shared.SetSocialManager(new SocialManager(shared));
         }
