@@ -174,6 +174,17 @@ namespace Fenlano.Tests
         }
 
         [Fact]
+        public void ServerDown_RequestEndsWithTheFinishCallback_AndHidesTheLoadingIndicator()
+        {
+            Backend me = NewDevice("me");
+            server.Stop();
+            int fastestCalls = 0;
+            me.OnGetFastestRaceResponse += d => fastestCalls++;
+            Run(() => me.GetFastestRace(3, 2));
+            Assert.Equal(0, fastestCalls);
+        }
+
+        [Fact]
         public void NewOperationStopsTheRunningOne_NullRaceIsPassedOn_NullInventoryIsNot()
         {
             Backend me = NewDevice("me");

@@ -96,6 +96,14 @@ namespace Fenlano.Tests
             Assert.Equal(1f, pvp.GetAverageResult());
         }
 
+        [Fact]
+        public void OfflineOpponent_TimeInMillisecondsBetweenTheLevelsStarTimes()
+        {
+            var pvp = new PvpManager(new Requirements(), new UserInventory());
+            pvp.GetNewPvp(1, 1);                                     // level 1: stars at 25, 33 and 41 s
+            Assert.InRange(pvp.GetPVPData().opponentTime, 25000, 41000);
+        }
+
         // Levels unlocked: 1..max; those in 'played' have a best time.
         static int[] Picks(int tier, int max, int current, params int[] played)
         {

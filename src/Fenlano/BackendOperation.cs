@@ -53,10 +53,10 @@ namespace Fenlano
 
                 try
                 {
-                    // An empty or non-JSON body, such as after a network error, ends up in the
-                    // catch. The finish callback then gets null.
+                    // An empty or non-JSON body, such as after a network error, parses to null or
+                    // ends up in the catch. The finish callback then gets null.
                     response = JsonUtility.FromJson<BackendDefaultResponse>(request.downloadHandler.text);
-                    isValidResponse = true;
+                    isValidResponse = response != null;
                 }
                 catch
                 {

@@ -209,7 +209,7 @@ namespace Fenlano
             LevelDefinition levelDefinition = requirements.GetLevelSettings(levelID);
             float minTime = levelDefinition.starTime[0];
             float maxTime = levelDefinition.starTime[2];
-            return (int)(Math.Round(UnityEngine.Random.Range(minTime, maxTime), 3) * 1000);
+            return (int)UnityEngine.Random.Range(minTime, maxTime);
         }
 
         public void NewPvp(PVPInput pvpInput)
