@@ -28,7 +28,8 @@ namespace Fenlano.Tests
             iap.PurchaseProduct(IAPProductType.RemoveAds);
             Assert.Equal(new[] { "RemoveAds:FailPurchaseFailed" }, events);
             Assert.False(economy.HasPurchasedRemoveAds());
-            Assert.Equal(GameSessionStatus.IAP, SessionManager.CurrentSessionStatus);
+            // The store's dialog sent the app to the background and back: the status before the purchase is current again.
+            Assert.Equal(GameSessionStatus.Loading, SessionManager.CurrentSessionStatus);
 
             StandardPurchasingModule.ApproveNextPurchaseForTest();
             iap.PurchaseProduct(IAPProductType.RemoveAds);

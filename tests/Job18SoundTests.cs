@@ -192,9 +192,15 @@ namespace Fenlano.Tests
             AudioSource ground = sources.Single(s => s.clip == sphere.GroundCollision);
             Assert.True(engine.isPlaying);
 
+            var environment = new EnvironmentSoundsHolder { MusicLoop = AudioClip.Create("music", 44100 * 60, 1, 44100, false), MusicStartPoints = new[] { 12.5f } };
+            Resources.AddAsset("Prefabs/_Sound/EnvironmentsSounds_1", environment);
+            sound.PrepareForEnvironment(1);
+            AudioSource music = sound.GetComponents<AudioSource>().Single(s => s.clip == environment.MusicLoop);
+
             target.stateAir = FenlanoTarget.StatesAir.GROUND;
             target.relativeVelocityMagnitude = 10f;                  // half of top speed
             sound.OnSphereStartMoving();
+            Assert.Equal(12.5f, music.time, 2);                      // the music starts from the environment's start point
             EngineLoop.RunFrames(3);
             Assert.True(rolling.isPlaying);
             Assert.Equal((0.5f * 0.9f + 0.1f) * 0.5f, rolling.volume, 3);

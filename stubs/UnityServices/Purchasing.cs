@@ -1,4 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): initialises with the products asked for; every purchase answers unpaid (PaymentDeclined) unless a test approves it.
+// As the store's dialog on a phone does, a purchase sends the app to the background and back around its answer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,6 +113,7 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(Product product)
             {
+                EngineLoop.PauseApplication(true);
                 if (StandardPurchasingModule.approvedPurchases > 0)
                 {
                     StandardPurchasingModule.approvedPurchases--;
@@ -125,6 +127,7 @@ namespace UnityEngine.Purchasing
                     Debug.Log("[Purchasing] Purchase declined: " + product.definition.id);
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 }
+                EngineLoop.PauseApplication(false);
             }
 
             public T GetExtension<T>() where T : IStoreExtension { return this is T ext ? ext : default(T); }

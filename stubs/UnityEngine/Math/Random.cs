@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.Random: seeded pseudo-random numbers (fixed default seed, so runs repeat; InitState reseeds).
+// Stand-in for UnityEngine.Random: seeded pseudo-random numbers (seeded from the clock at each launch, as the engine does; InitState reseeds).
 using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
+        static System.Random rng = new System.Random(Environment.TickCount);
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
 

@@ -21,11 +21,12 @@ namespace UnityEngine
     }
 
     // A clip plays from Play until Stop, or until its length has passed in Time.time when it does not loop; with no clip (none are loaded here) it plays until stopped.
+    // A position set while stopped is kept and Play starts from it; Stop goes back to 0.
     public sealed class AudioSource : Behaviour
     {
         enum State { Stopped, Playing, Paused }
         State m_State;
-        float m_Start, m_PausedAt, m_OneShotEnd = float.NegativeInfinity;
+        float m_Start, m_PausedAt, m_StoppedAt, m_OneShotEnd = float.NegativeInfinity;
         float m_Volume = 1f, m_Pitch = 1f;
 
         public AudioClip clip { get; set; }
@@ -53,8 +54,8 @@ namespace UnityEngine
         }
         public float time
         {
-            get { if (m_State == State.Stopped) return 0f; float t = Elapsed * Mathf.Abs(pitch); return clip != null && clip.length > 0f && loop ? t % clip.length : t; }
-            set { float now = m_State == State.Paused ? m_PausedAt : Time.time; m_Start = now - value / (pitch != 0f ? Mathf.Abs(pitch) : 1f); }
+            get { if (m_State == State.Stopped) return m_StoppedAt; float t = Elapsed * Mathf.Abs(pitch); return clip != null && clip.length > 0f && loop ? t % clip.length : t; }
+            set { if (m_State == State.Stopped) { m_StoppedAt = value; return; } float now = m_State == State.Paused ? m_PausedAt : Time.time; m_Start = now - value / (pitch != 0f ? Mathf.Abs(pitch) : 1f); }
         }
         public int timeSamples
         {
@@ -62,9 +63,9 @@ namespace UnityEngine
             set { if (clip != null) time = (float)value / clip.frequency; }
         }
 
-        public void Play() { m_State = State.Playing; m_Start = Time.time; }
+        public void Play() { m_State = State.Playing; m_Start = Time.time - m_StoppedAt / (pitch != 0f ? Mathf.Abs(pitch) : 1f); m_StoppedAt = 0f; }
         public void PlayDelayed(float delay) { m_State = State.Playing; m_Start = Time.time + delay; }
-        public void Stop() { m_State = State.Stopped; m_OneShotEnd = float.NegativeInfinity; }
+        public void Stop() { m_State = State.Stopped; m_StoppedAt = 0f; m_OneShotEnd = float.NegativeInfinity; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         // A one-shot plays beside the source's own clip; one with no length is over at once.
         public void PlayOneShot(AudioClip clip, float volumeScale)
