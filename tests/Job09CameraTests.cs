@@ -49,12 +49,16 @@ namespace Fenlano.Tests
 
             // Shift+V cycles game -> free look -> mouse orbit -> game; the free views lock the ball.
             Assert.False(op.RestrictPlayerControl());
-            op.ChangeMode();
-            Assert.True(op.RestrictPlayerControl());
-            op.ChangeMode();
-            Assert.True(op.RestrictPlayerControl());
-            op.ChangeMode();
-            Assert.False(op.RestrictPlayerControl());
+            Input.SetKey(KeyCode.LeftShift, true);
+            foreach (bool locked in new[] { true, true, false })
+            {
+                Input.SetKey(KeyCode.V, true);
+                EngineLoop.RunFrame();
+                Input.SetKey(KeyCode.V, false);
+                Assert.Equal(locked, op.RestrictPlayerControl());
+                Assert.Equal(!locked, game.physicalSphere.allowInput);
+            }
+            Input.SetKey(KeyCode.LeftShift, false);
             Assert.True(provider.enabled);
 
             // The finish view starts from the game view's props; the cycle does nothing there.

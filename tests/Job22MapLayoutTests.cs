@@ -30,17 +30,12 @@ namespace Fenlano.Tests
             sel.hotspotButton = Child(go, "hotspot", typeof(Button)).GetComponent<Button>();
         }
 
-        // Job: the layout edited in MapMatrix is saved as JSON, and LevelScreenPlacer (on the map
-        // object) reads it and places one LevelSelector per level on the hex grid.
+        // Job: LevelScreenPlacer (on the map object) reads the layout, on a fresh install the
+        // shipped one, and places one LevelSelector per level on the hex grid; a layout edited in
+        // MapMatrix and saved as JSON is placed again.
         [Fact]
-        public void EditedLayoutIsSavedAndPlacedAsLevelSelectors()
+        public void ShippedAndEditedLayoutsArePlacedAsLevelSelectors()
         {
-            var layout = new MapMatrix();
-            layout.SetItem(0, 0, 1);
-            layout.SetItem(2, 1, 2);
-            layout.MoveRight(2, 1); // level 2 goes to column 3, row 1
-            layout.Save();
-
             AddLevelSelectorPrefab();
             var mapPrefab = new GameObject("Map");
             Resources.AddAsset("test/Map", mapPrefab);
@@ -52,17 +47,17 @@ namespace Fenlano.Tests
             var map = mapObject.GetComponent<Map>();
 
             Assert.Equal(22 * 30, map.levelSelectors.Length);
+            Assert.Equal(10, mapObject.transform.Find("Selectors").childCount);
             Assert.Equal("Level 1", map.levelSelectors[1].name);
             Assert.Equal(new Vector2(145, -72.5f * Mathf.Sqrt(3)), map.levelSelectors[1].rectTransform.anchoredPosition);
-            var second = map.levelSelectors[2].rectTransform.anchoredPosition;
-            Assert.Equal(3 * 3 * 145 + 145 + 1.5f * 145, second.x, 2);
-            Assert.Equal(-2 * 72.5f * Mathf.Sqrt(3), second.y, 2);
-            Assert.Equal(2, mapObject.transform.Find("Selectors").childCount);
 
             // A later save of the layout re-places the selectors while the placer listens.
-            layout.SetItem(5, 5, 3);
+            var layout = new MapMatrix();
+            layout.MoveRight(4, 1); // level 10 goes to column 5, row 1
             layout.Save();
-            Assert.Equal("Level 3", map.levelSelectors[3].name);
+            var tenth = map.levelSelectors[10].rectTransform.anchoredPosition;
+            Assert.Equal(5 * 3 * 145 + 145 + 1.5f * 145, tenth.x, 2);
+            Assert.Equal(-2 * 72.5f * Mathf.Sqrt(3), tenth.y, 2);
         }
 
         // Rules: a tile moves only into an empty cell inside the map (edges and filled cells
@@ -71,7 +66,10 @@ namespace Fenlano.Tests
         [Fact]
         public void MovesAreBlockedByEdgesAndTilesAndLayoutRoundTrips()
         {
+            string shipped = System.Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", dataPath); // none shipped
             var layout = new MapMatrix();
+            System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", shipped);
             Assert.True(File.Exists(Path.Combine(dataPath, "MapLayout.json")));
             Assert.True(layout.GetMap().Equals(new Matrix(22, 30)));
 

@@ -118,6 +118,10 @@ namespace Fenlano.Tests
             Assert.Equal(0f, sound.SoundVolume);
             ui.OnSoundButton();
             Assert.Equal(1f, sound.SoundVolume);
+            // Its spawn list holds the 2 spawnpoints + finish; button 1 respawns at spawnpoint 2.
+            Assert.Equal(3, ui.spawnSelector.transform.childCount);
+            Click(ui.spawnSelector.transform, 1);
+            Assert.Equal(new Vector3(20, 1, 0), gameplay.physicalSphere.transform.position);
 
             // Model button 1 is model 2 (Hornet): the Fireball view is replaced by a Hornet one.
             var oldView = gameplay.GetComponentInChildren<VisualSphereView>();
@@ -171,8 +175,6 @@ namespace Fenlano.Tests
             EngineLoop.RunFrame();
         }
 
-        class Idle : IState { public void Enter() { } public void Exit() { } public void Update() { } }
-
         static void FingerTap(Vector2 at)
         {
             Input.SetTouches(new Touch(0, at, TouchPhase.Began));
@@ -204,11 +206,9 @@ namespace Fenlano.Tests
             EngineLoop.RunFrame();
             Assert.True(respawner.gameObject.activeSelf);
 
-            var economy = new Economy();
-            economy.Init(ABTestSegments.LevelDesign_NotSegmented);
-            controls.economy = economy;
-            controls.stateMachine = new StateMachine();         // ad tools show only in StateMenu
-            controls.stateMachine.ChangeStateToInstance(new Idle());
+            World.RegisterPrefabs();
+            World.Boot();                   // the loading hands the menu its economy, states and shared data
+            Economy economy = controls.economy;
             Assert.Equal(1, economy.GetLastUnlockedLevelID());
             Press("Unlock Level 2");
             Assert.Equal(2, economy.GetLastUnlockedLevelID());
@@ -324,6 +324,10 @@ namespace Fenlano.Tests
             trigger.Invoke(sphere, new object[] { finish });
             Assert.False(timer.IsRunning());
             Assert.InRange(timer.GetTime(), 500f, 540f);       // ms, from the push (31 frames)
+            // The save panel offers the run's record, given the run's time, to play or save.
+            SaveRecordPanel panel = Object.FindObjectOfType<PlayTestController>().saveRecordPanel;
+            Assert.True(panel.gameObject.activeSelf && panel.buttonPlay.interactable && panel.buttonSave.interactable);
+            Assert.Equal(timer.GetTime() / 1000f, Object.FindObjectOfType<GameRecorder>().GetGameRecord().gameTimeInSeconds);
         }
     }
 }

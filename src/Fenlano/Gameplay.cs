@@ -59,6 +59,11 @@ namespace Fenlano
             started = true;
         }
 
+        void Update()
+        {
+            CheckCameraModeChange();
+        }
+
         /// <summary>
         /// Init may run before Start; this waits until the camera and standalone sphere exist so
         /// OnLoaded never fires early.

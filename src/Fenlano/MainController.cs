@@ -17,13 +17,6 @@ namespace Fenlano {
             this.stateMachine.AddState(new StateMenu(this.stateMachine, dataObj));
             this.stateMachine.AddState(new StateGame(this.stateMachine, dataObj));
 
-            // The debug menu of the scene, where there is one, reads the states and shared data.
-            DebugControls debugControls = FindObjectOfType<DebugControls>();
-            if (debugControls != null) {
-                debugControls.stateMachine = this.stateMachine;
-                debugControls.shared = dataObj;
-            }
-
             this.stateMachine.ChangeState(typeof(StateLoading), false);
         }
 

@@ -95,6 +95,7 @@ namespace Fenlano
             {
                 testUI.saveRecordPanel.Hide();
                 testUI.runTimer.ResetTimer();
+                testUI.AddSpawnPointsButtons(((Level)shared.level).GetNumberOfSpawnPoints_Debug());
             }
 
             // and go
@@ -262,6 +263,9 @@ namespace Fenlano
 
         private void PrepareAndShowSaveGameRecordPanel()
         {
+            runGameRecord = shared.gameRecorder.GetGameRecord();
+            runGameRecord.gameTimeInSeconds = testUI.runTimer.GetTime() / 1000f;
+            testUI.saveRecordPanel.Show(OnFinishPlayGameRecord, OnFinishSaveGameRecord);
         }
 
         private void OnFinishPlayGameRecord()

@@ -105,6 +105,15 @@ namespace Fenlano
 			UserPrefs.Save ();
 
 			shared.analyticsController.StartedGame(shared.economy.GetLastUnlockedLevelID());
+
+			// The debug menu of the scene, where there is one, reads the states, shared data and economy.
+			DebugControls debugControls = Object.FindObjectOfType<DebugControls> ();
+			if (debugControls != null)
+			{
+				debugControls.stateMachine = stateMachine;
+				debugControls.shared = shared;
+				debugControls.economy = (Economy)shared.economy;
+			}
 			
 			stateMachine.ChangeState (typeof(StateMenu), false);
 			shared.menuUI.GoToMap();
