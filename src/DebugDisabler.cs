@@ -39,8 +39,9 @@ public class DebugDisabler : MonoBehaviour
 	{
 		for(int i = 0; i < itemsToDisable.Length; i++)
 		{
-			// Shadows flip only when enable is true.
-			itemsToDisable[i].SetActive(enable);
+			// Objects follow isEnabled, not the enable argument; shadows flip only when enable is
+			// true.
+			itemsToDisable[i].SetActive(isEnabled);
 		}
 		if(enable)
 		{

@@ -291,7 +291,7 @@ namespace Fenlano.Tests
             Assert.NotNull(shared.economy);
             Assert.NotNull(shared.backend);
             Assert.NotNull(shared.fastestRaceManager);
-            Assert.NotNull(shared.socialManager);
+            Assert.IsType<GooglePlayGames.PlayGamesPlatform>(Social.Active);
             Assert.NotNull(shared.sphereManager);
             Assert.NotNull(shared.gameRecorder);
             Assert.NotNull(shared.gameRecordPlayer);

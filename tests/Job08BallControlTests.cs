@@ -225,7 +225,7 @@ namespace Fenlano.Tests
             DPadInput.RegisterButton(up, DPadInput.Direction.up);
             try
             {
-                game.SetInputType((int)Control.DPAD_BUTTONS);
+                game.SetInputType(Control.DPAD_BUTTONS);
                 game.Activate();
                 game.SetInteractable(true);
                 Frames(10);

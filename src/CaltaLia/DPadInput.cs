@@ -62,9 +62,9 @@ namespace CaltaLia
 
 		void Update () {
 			// With any other input type, the last value is kept and still sent each frame.
-			if (Fenlano.GameConfig.INPUT_TYPE == (int)Fenlano.Control.DPAD_BUTTONS) {
+			if (Fenlano.GameConfig.INPUT_TYPE == Fenlano.Control.DPAD_BUTTONS) {
 				input = GetDPadButtonsInput ();
-			} else if (Fenlano.GameConfig.INPUT_TYPE == (int)Fenlano.Control.DPAD_SLIDERS) {
+			} else if (Fenlano.GameConfig.INPUT_TYPE == Fenlano.Control.DPAD_SLIDERS) {
 				input = GetDPadSlidersInput ();
 			}
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 namespace Fenlano {
-	public enum EditableMeshType { Collider, Renderer }
-
 	/// <summary>
 	/// Allows the building of a mesh step by step.
 	/// </summary>

@@ -3,11 +3,6 @@ using UnityEngine;
 namespace Fenlano
 {
     /// <summary>
-    /// GameConfig.INPUT_TYPE values that steer with the d-pad; 1 is mouse, touch and keyboard.
-    /// </summary>
-    public enum Control { DPAD_BUTTONS = 2, DPAD_SLIDERS = 3 }
-
-    /// <summary>
     /// Shared tuning values read by the sphere physics and camera; they are mutable statics, so a
     /// change at runtime affects every later reader.
     /// </summary>

@@ -13,7 +13,7 @@ namespace Fenlano
         public IEconomy economy { get; private set; }
         public Backend backend { get; private set; }
         public FastestRaceManager fastestRaceManager { get; private set; }
-        public SocialManager socialManager { get; private set; }
+        SocialManager socialManager;
         public SphereManager sphereManager { get; private set; }
         public IGameplay gameplay { get; private set; }
         public GameRecorder gameRecorder { get; private set; }
