@@ -11,9 +11,6 @@ namespace Facebook.Unity
     {
         public static bool IsInitialized { get; private set; }
 
-        /// <summary>Number of ActivateApp calls.</summary>
-        public static int ActivateAppCount { get; private set; }
-
         /// <summary>Every app event logged, in order: name, valueToSum and a copy of the parameters.</summary>
         public static readonly List<KeyValuePair<string, Dictionary<string, object>>> LoggedEvents = new List<KeyValuePair<string, Dictionary<string, object>>>();
         public static readonly List<float?> LoggedValues = new List<float?>();
@@ -28,7 +25,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            ActivateAppCount++;
             Debug.Log("[FB] ActivateApp");
         }
 

@@ -8,20 +8,13 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public bool RequiresServerAuthCode { get; private set; }
-        public bool ForceRefresh { get; private set; }
         public bool RequiresIdToken { get; private set; }
 
         public class Builder
         {
             readonly PlayGamesClientConfiguration config = new PlayGamesClientConfiguration();
 
-            public Builder RequestServerAuthCode(bool forceRefresh)
-            {
-                config.RequiresServerAuthCode = true;
-                config.ForceRefresh = forceRefresh;
-                return this;
-            }
+            public Builder RequestServerAuthCode(bool forceRefresh) { return this; }
 
             public Builder RequestIdToken()
             {

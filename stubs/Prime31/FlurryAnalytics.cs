@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Flurry Analytics plug-in (Prime31.FlurryAnalytics): keeps the session key and every event in memory and logs them.
+// Stand-in for Prime31's Flurry Analytics plug-in (Prime31.FlurryAnalytics): keeps every event in memory and logs it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,15 +6,11 @@ namespace Prime31
 {
     public static class FlurryAnalytics
     {
-        /// <summary>The API key of the last startSession call, or null.</summary>
-        public static string SessionApiKey { get; private set; }
-
         /// <summary>Every event logged, in order, with a copy of its parameters.</summary>
         public static readonly List<KeyValuePair<string, Dictionary<string, string>>> LoggedEvents = new List<KeyValuePair<string, Dictionary<string, string>>>();
 
         public static void startSession(string apiKey)
         {
-            SessionApiKey = apiKey;
             Debug.Log("[Flurry] startSession " + apiKey);
         }
 

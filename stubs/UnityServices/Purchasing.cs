@@ -5,10 +5,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason { PaymentDeclined = 5 }
+    public enum InitializationFailureReason { }
 
     public class ProductDefinition
     {
@@ -22,8 +22,6 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; private set; }
         public bool availableToPurchase { get; internal set; }
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
         internal Product(ProductDefinition definition) { this.definition = definition; availableToPurchase = true; }
     }
 
@@ -115,8 +113,6 @@ namespace UnityEngine.Purchasing
                 if (StandardPurchasingModule.approvedPurchases > 0)
                 {
                     StandardPurchasingModule.approvedPurchases--;
-                    product.transactionID = Guid.NewGuid().ToString("N");
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
                     Debug.Log("[Purchasing] Purchase approved: " + product.definition.id);
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }

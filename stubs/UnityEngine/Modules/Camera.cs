@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera, Screen and Cursor: values are held and the point conversions use real perspective / orthographic projection math; nothing is rendered.
+// Stand-in for UnityEngine.Camera, Screen and Cursor: values are held and the point conversions use real perspective projection math; nothing is rendered.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         float? m_Aspect;
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
@@ -53,7 +51,7 @@ namespace UnityEngine
         // Half width and height of the view at distance z in front of the camera.
         Vector2 HalfExtents(float z)
         {
-            float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
+            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
             return new Vector2(h * aspect, h);
         }
 
@@ -81,7 +79,7 @@ namespace UnityEngine
         public Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
+            return new Ray(origin, origin - transform.position);
         }
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }

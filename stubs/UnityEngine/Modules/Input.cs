@@ -12,30 +12,24 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public float radius { get; set; }
         public float radiusVariance { get; set; }
 
-        public Touch(int fingerId, Vector2 position, TouchPhase phase, Vector2 deltaPosition = default, float deltaTime = 0f, int tapCount = 1) : this()
+        public Touch(int fingerId, Vector2 position, TouchPhase phase, Vector2 deltaPosition = default, float deltaTime = 0f) : this()
         {
             this.fingerId = fingerId; this.position = position; this.phase = phase;
-            this.deltaPosition = deltaPosition; this.deltaTime = deltaTime; this.tapCount = tapCount;
+            this.deltaPosition = deltaPosition; this.deltaTime = deltaTime;
         }
     }
 
-    // Unity's key codes and their numeric values.
+    // Unity's key codes the project uses and their numeric values.
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadEnter = 271,
+        Space = 32,
+        A = 97, D = 100, S = 115, V = 118, W = 119,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        LeftShift = 304,
         Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
     }
 
@@ -81,35 +75,17 @@ namespace UnityEngine
             return KeyCode.Mouse0 + button;
         }
 
-        // Unity's key names: "a", "1", "up", "space", "left shift", "[2]" for keypad, "f1" ...
+        // Unity's key names the project passes: "up", "down", "left", "right", "space".
         static KeyCode KeyFromName(string name)
         {
-            string n = name.ToLowerInvariant();
-            if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z') return KeyCode.A + (n[0] - 'a');
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.Length == 3 && n[0] == '[' && n[2] == ']' && char.IsDigit(n[1])) return KeyCode.Keypad0 + (n[1] - '0');
-            switch (n)
+            switch (name.ToLowerInvariant())
             {
                 case "up": return KeyCode.UpArrow;
                 case "down": return KeyCode.DownArrow;
                 case "left": return KeyCode.LeftArrow;
                 case "right": return KeyCode.RightArrow;
                 case "space": return KeyCode.Space;
-                case "return": return KeyCode.Return;
-                case "enter": return KeyCode.KeypadEnter;
-                case "escape": return KeyCode.Escape;
-                case "backspace": return KeyCode.Backspace;
-                case "tab": return KeyCode.Tab;
-                case "delete": return KeyCode.Delete;
-                case "left shift": return KeyCode.LeftShift;
-                case "right shift": return KeyCode.RightShift;
-                case "left ctrl": return KeyCode.LeftControl;
-                case "right ctrl": return KeyCode.RightControl;
-                case "left alt": return KeyCode.LeftAlt;
-                case "right alt": return KeyCode.RightAlt;
             }
-            if (n.Length >= 2 && n[0] == 'f' && int.TryParse(n.Substring(1), out int f) && f >= 1 && f <= 12) return KeyCode.F1 + (f - 1);
-            if (n.StartsWith("mouse ") && int.TryParse(n.Substring(6), out int m) && m >= 0 && m <= 6) return KeyCode.Mouse0 + m;
             throw new ArgumentException("Input Key named: " + name + " is unknown");
         }
 

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    public enum PhysicMaterialCombine { Average = 0, Multiply = 1, Minimum = 2, Maximum = 3 }
 
     public class Rigidbody : Component
     {
@@ -53,10 +52,6 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public float bounciness { get; set; }
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public PhysicMaterialCombine frictionCombine { get; set; }
-        public PhysicMaterialCombine bounceCombine { get; set; }
         public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
     }
@@ -85,7 +80,7 @@ namespace UnityEngine
 
         static PhysicMaterial CopyOf(PhysicMaterial m)
         {
-            return new PhysicMaterial(m.name + " (Instance)") { bounciness = m.bounciness, dynamicFriction = m.dynamicFriction, staticFriction = m.staticFriction, frictionCombine = m.frictionCombine, bounceCombine = m.bounceCombine };
+            return new PhysicMaterial(m.name + " (Instance)") { bounciness = m.bounciness };
         }
     }
 
@@ -109,11 +104,9 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
-        public ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider = null, Collider otherCollider = null)
+        public ContactPoint(Vector3 point, Vector3 normal)
         {
-            this.point = point; this.normal = normal; this.thisCollider = thisCollider; this.otherCollider = otherCollider;
+            this.point = point; this.normal = normal;
         }
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
         bool authenticated { get; }
     }
 
@@ -35,9 +34,7 @@ namespace UnityEngine.SocialPlatforms.Impl
 
         public LocalUser() { userName = "Lerpz"; id = "0"; }
 
-        public void Authenticate(Action<bool> callback) { Authenticate((ok, error) => { if (callback != null) callback(ok); }); }
-
-        public void Authenticate(Action<bool, string> callback)
+        public void Authenticate(Action<bool> callback)
         {
             authenticated = Social.testUserId != null;
             if (authenticated)
@@ -47,7 +44,7 @@ namespace UnityEngine.SocialPlatforms.Impl
             }
             Debug.Log("[Social] Authenticate: " + authenticated);
             if (callback != null)
-                callback(authenticated, authenticated ? null : "Authentication failed");
+                callback(authenticated);
         }
     }
 
