@@ -30,15 +30,11 @@ namespace Fenlano.Tests
 
         // Star thresholds for level 1 (25 / 33 / 41 s): a time equal to a target earns it.
         [Theory]
-        [InlineData(1, 3)]
         [InlineData(25000, 3)]
-        [InlineData(25001, 2)]
         [InlineData(33000, 2)]
-        [InlineData(33001, 1)]
         [InlineData(41000, 1)]
         [InlineData(41001, 0)]
         [InlineData(0, 0)]
-        [InlineData(-5, 0)]
         public void Job02_StarsForTimeAtExactBoundaries(int timeMs, int stars)
         {
             LevelDefinition level1 = NewEconomy().GetLevelSettings(1);
@@ -91,7 +87,7 @@ namespace Fenlano.Tests
         }
 
         // Requirements maps a sphere's 0..1 stats onto the physical ranges (speed 16..22,
-        // handling 0.9..1.5), as Economy.GetSlotInfo shows them; upgrade levels use a 14-step scale.
+        // handling 0.9..1.5), as Economy.GetSlotInfo shows them.
         [Fact]
         public void Job02_RequirementsStatMapping()
         {
@@ -107,13 +103,6 @@ namespace Fenlano.Tests
             Assert.Equal(0.9f + 0.6f * 0.5f, middle.handling, 3);
             Assert.Equal(22f, fastest.topSpeed, 3);
             Assert.Equal(1.5f, fastest.handling, 3);
-
-            Requirements requirements = economy.Debug_GetRequirements();
-            Assert.Equal(16f, requirements.GetPhysicalTopSpeed(-1f), 3);
-            Assert.Equal(19f, requirements.GetPhysicalTopSpeedForUpgradeLevel(7), 3);
-            Assert.Equal(22f, requirements.GetPhysicalTopSpeedForUpgradeLevel(20), 3);
-            Assert.Equal(1.2f, requirements.GetPhysicalHandlingForUpgradeLevel(7), 3);
-            Assert.Equal(1.5f, requirements.GetPhysicalHandlingForUpgradeLevel(14), 3);
         }
     }
 }

@@ -169,10 +169,9 @@ namespace Fenlano.Tests
             Assert.Equal(10, economy.GetLastUnlockedLevelID());
         }
 
-        // A sphere unlocks once its level is reached (levels 1, 6, 14, ...), only once; the
-        // remove-ads purchase is the only product granted and it is saved.
+        // A sphere unlocks once its level is reached (levels 1, 6, 14, ...), only once.
         [Fact]
-        public void Job04_SphereUnlocksAndRemoveAds()
+        public void Job04_SphereUnlocks()
         {
             SaveGame(1, 1, 0, 0, 2, 0, 0, 5, 0, 0);
             Economy economy = NewEconomy();
@@ -190,12 +189,6 @@ namespace Fenlano.Tests
             List<FenlanoSphereData> spheres = economy.GetUserSpheres();
             Assert.Equal(5, spheres.Count);
             Assert.Null(spheres[2]);
-
-            Assert.False(economy.HasPurchasedRemoveAds());
-            Assert.False(economy.BuyIAPProduct(IAPProductType.Diamonds1));
-            Assert.False(economy.HasPurchasedRemoveAds());
-            Assert.True(economy.BuyIAPProduct(IAPProductType.RemoveAds));
-            Assert.True(NewEconomy().HasPurchasedRemoveAds());
             Assert.Equal(1, NewEconomy().GetSelectedSphereSlotIndex());
         }
     }

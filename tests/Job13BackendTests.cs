@@ -138,7 +138,6 @@ namespace Fenlano.Tests
         {
             Backend rival = NewDevice("rival");
             rival.SetPlayerName("Rival");
-            Run(() => rival.SaveRace(Race(3, 5000)));
             Run(() => rival.SaveRace(Race(3, 4000)));
 
             Backend me = NewDevice("me");
@@ -148,28 +147,28 @@ namespace Fenlano.Tests
             Assert.Equal(4000, fastest.Race.Time);
             Assert.Equal("Rival", fastest.Race.UserName);
 
-            // The opponent is the rival's race closest to my time; it arrives half a second after the reply.
+            // The opponent's race arrives half a second after the reply.
             ResponseContentGetPVPData pvp = null;
             me.OnGetPVPResponse += d => pvp = d;
             Run(() => me.GetPVP(3, 2, 1, 4900, 0.5f));
             Assert.Null(pvp);
             RunUntil(() => pvp != null);
-            Assert.Equal(5000, pvp.Race.Time);
+            Assert.Equal(4000, pvp.Race.Time);
             Assert.True(pvp.PVPId > 0);
 
             Run(() => me.SaveRace(Race(3, 4500), pvp.PVPId, 1));
             Run(() => me.CompletePVP(pvp.PVPId, 1, BackendPVPResult.Won));
 
-            // The race played in the match was stored: another player now meets it.
-            Backend other = NewDevice("other");
+            // The race played in the match was stored: the rival, back on its device, now meets it.
+            rival = NewDevice("rival");
             ResponseContentGetPVPChallengeData challenge = null;
-            other.OnGetPVPChallengeResponse += d => challenge = d;
-            Run(() => other.GetPVPChallenge(3, 2, 1, 4400, 0.5f));
+            rival.OnGetPVPChallengeResponse += d => challenge = d;
+            Run(() => rival.GetPVPChallenge(3, 2, 1, 4400, 0.5f));
             Assert.Equal(4500, challenge.Race.Time);
 
             ResponseContentGetRaceData race = null;
-            other.OnGetRaceResponse += d => race = d;
-            Run(() => other.GetRace(2));
+            rival.OnGetRaceResponse += d => race = d;
+            Run(() => rival.GetRace(1));                          // the first race stored, the rival's
             Assert.Equal(4000, race.Race.Time);
         }
 

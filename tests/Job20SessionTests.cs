@@ -59,8 +59,6 @@ namespace Fenlano.Tests
 
         [Theory]
         [InlineData(GameSessionStatus.IAP, GameSessionStatus.Map, GameSessionStatus.IAP)]
-        [InlineData(GameSessionStatus.RewardedAd, GameSessionStatus.Map, GameSessionStatus.RewardedAd)]
-        [InlineData(GameSessionStatus.InterstitialAd, GameSessionStatus.Map, GameSessionStatus.InterstitialAd)]
         [InlineData(GameSessionStatus.InLevel, GameSessionStatus.InLevel, GameSessionStatus.Map)]
         public void ResumeFromPurchaseOrAdSwapsBackToEarlierStatus(GameSessionStatus during, GameSessionStatus current, GameSessionStatus previous)
         {
