@@ -43,6 +43,7 @@ namespace Fenlano.Tests
                         string name = m + "_" + part + "_" + level;
                         var go = new GameObject(name);
                         Resources.AddAsset("Prefabs/_Spheres/" + m + "/" + name, go);
+                        Resources.AddAsset("Prefabs/_Spheres/" + m + " Ghost/" + name, go);
                         new GameObject("piece").transform.SetParent(go.transform, false);
                     }
             }
@@ -328,6 +329,11 @@ namespace Fenlano.Tests
             SaveRecordPanel panel = Object.FindObjectOfType<PlayTestController>().saveRecordPanel;
             Assert.True(panel.gameObject.activeSelf && panel.buttonPlay.interactable && panel.buttonSave.interactable);
             Assert.Equal(timer.GetTime() / 1000f, Object.FindObjectOfType<GameRecorder>().GetGameRecord().gameTimeInSeconds);
+            bool replaying = false;
+            Object.FindObjectOfType<GameRecordPlayer>().OnStartedPlaying += () => replaying = true;
+            panel.OnButtonPlayGameRecord();                      // the run replays as a ghost of the debug sphere
+            EngineLoop.RunFrames(2);
+            Assert.True(replaying);
         }
     }
 }

@@ -264,6 +264,7 @@ namespace Fenlano
         private void PrepareAndShowSaveGameRecordPanel()
         {
             runGameRecord = shared.gameRecorder.GetGameRecord();
+            runGameRecord.sphereModel = debugController.debugModel;
             runGameRecord.gameTimeInSeconds = testUI.runTimer.GetTime() / 1000f;
             testUI.saveRecordPanel.Show(OnFinishPlayGameRecord, OnFinishSaveGameRecord);
         }
