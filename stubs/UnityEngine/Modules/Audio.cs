@@ -63,7 +63,7 @@ namespace UnityEngine
             set { if (clip != null) time = (float)value / clip.frequency; }
         }
 
-        public void Play() { m_State = State.Playing; m_Start = Time.time - m_StoppedAt / (pitch != 0f ? Mathf.Abs(pitch) : 1f); m_StoppedAt = 0f; }
+        public void Play() { float at = m_StoppedAt; m_State = State.Playing; m_StoppedAt = 0f; time = at; }
         public void PlayDelayed(float delay) { m_State = State.Playing; m_Start = Time.time + delay; }
         public void Stop() { m_State = State.Stopped; m_StoppedAt = 0f; m_OneShotEnd = float.NegativeInfinity; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
