@@ -334,6 +334,34 @@ namespace Fenlano.Tests
             panel.OnButtonPlayGameRecord();                      // the run replays as a ghost of the debug sphere
             EngineLoop.RunFrames(2);
             Assert.True(replaying);
+
+            // Save sends the run to the server as the debug sphere's race: its time, top speed and handling.
+            var server = new GameServer.Server();
+            UnityEngine.Networking.UnityWebRequest.ServerOverride = server.Start();
+            try
+            {
+                Backend backend = Object.FindObjectOfType<Backend>();
+                ResponseContentGetRaceData saved = null;
+                backend.OnGetRaceResponse += d => saved = d;
+                GameObject indicator = Object.FindObjectOfType<PlayTestController>().loadingIndicator;
+                foreach (System.Action operation in new System.Action[] { panel.OnButtonSaveGameRecord, () => backend.GetRace(1) })
+                {
+                    operation();
+                    var clock = System.Diagnostics.Stopwatch.StartNew();
+                    while (indicator.activeSelf && clock.ElapsedMilliseconds < 10000)
+                    {
+                        EngineLoop.RunFrame();
+                        System.Threading.Thread.Sleep(1);
+                    }
+                }
+                Assert.Equal(Mathf.RoundToInt(timer.GetTime()), saved.Race.Time);
+                Assert.Equal(new[] { sphere.topSpeed, sphere.handling }, new[] { saved.Race.SphereSpeed, saved.Race.SphereHandling });
+            }
+            finally
+            {
+                server.Stop();
+                UnityEngine.Networking.UnityWebRequest.ServerOverride = null;
+            }
         }
     }
 }

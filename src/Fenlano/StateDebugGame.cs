@@ -265,6 +265,8 @@ namespace Fenlano
         {
             runGameRecord = shared.gameRecorder.GetGameRecord();
             runGameRecord.sphereModel = debugController.debugModel;
+            runGameRecord.sphereTopSpeed = Gameplay.Instance.physicalSphere.topSpeed;
+            runGameRecord.sphereHandling = Gameplay.Instance.physicalSphere.handling;
             runGameRecord.gameTimeInSeconds = testUI.runTimer.GetTime() / 1000f;
             testUI.saveRecordPanel.Show(OnFinishPlayGameRecord, OnFinishSaveGameRecord);
         }
