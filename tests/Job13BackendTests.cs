@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using Fenlano;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -54,17 +52,6 @@ namespace Fenlano.Tests
             indicator.SetActive(false);
             backend.SetLoadingIndicator(indicator);
             return backend;
-        }
-
-        static void RunUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.ElapsedMilliseconds < 10000, "timed out waiting for the backend");
-                EngineLoop.RunFrame();
-                Thread.Sleep(1);
-            }
         }
 
         // Starts an operation and runs frames until its finish hides the loading indicator.

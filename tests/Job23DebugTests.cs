@@ -278,12 +278,7 @@ namespace Fenlano.Tests
                 {
                     Press(button);
                     Assert.True(indicator.activeSelf, button);
-                    var clock = System.Diagnostics.Stopwatch.StartNew();
-                    while (indicator.activeSelf && clock.ElapsedMilliseconds < 10000)
-                    {
-                        EngineLoop.RunFrame();
-                        System.Threading.Thread.Sleep(1);
-                    }
+                    RunUntil(() => !indicator.activeSelf);
                 }
                 Assert.Contains("ResponseContentGetInventoryData", BackendTest.operationResponse);
                 Assert.Contains("this isthe inventory", BackendTest.operationResponse);
@@ -347,12 +342,7 @@ namespace Fenlano.Tests
                 foreach (System.Action operation in new System.Action[] { panel.OnButtonSaveGameRecord, () => backend.GetRace(1) })
                 {
                     operation();
-                    var clock = System.Diagnostics.Stopwatch.StartNew();
-                    while (indicator.activeSelf && clock.ElapsedMilliseconds < 10000)
-                    {
-                        EngineLoop.RunFrame();
-                        System.Threading.Thread.Sleep(1);
-                    }
+                    RunUntil(() => !indicator.activeSelf);
                 }
                 Assert.Equal(Mathf.RoundToInt(timer.GetTime()), saved.Race.Time);
                 Assert.Equal(new[] { sphere.topSpeed, sphere.handling }, new[] { saved.Race.SphereSpeed, saved.Race.SphereHandling });

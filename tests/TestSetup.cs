@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +26,18 @@ namespace Fenlano.Tests
             EngineLoop.Reset(dataPath);
             Input.ResetInputState();
             StaleHandlers.Detach();
+        }
+
+        /// <summary>Runs frames until done, e.g. until a backend operation hides its loading indicator; fails after 10 s.</summary>
+        protected static void RunUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.ElapsedMilliseconds < 10000, "timed out waiting for the backend");
+                EngineLoop.RunFrame();
+                Thread.Sleep(1);
+            }
         }
 
         public virtual void Dispose()
