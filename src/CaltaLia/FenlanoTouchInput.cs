@@ -25,7 +25,7 @@ namespace CaltaLia
 			for (int touchNum = 0; touchNum < Input.touchCount; ++touchNum) {
 				Touch touch = Input.GetTouch(touchNum); 
 				// One touch over UI stops processing of every touch after it this frame.
-				if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(touch.fingerId)) { return; }
+				if (UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(touch.fingerId)) { return; }
 
 				InputPayload payload = new InputPayload (InputPayload.InputType.TOUCH, touch.fingerId, touch.position);
 				if (touch.phase == UnityEngine.TouchPhase.Ended) {
