@@ -38,7 +38,7 @@ namespace CaltaLia {
                 transform.LookAt(intialTarget);
                 // Syncs the angles so GetForward continues from the look-at direction instead of
                 // jumping back.
-                xAngle = transform.rotation.eulerAngles.x;
+                xAngle = Mathf.DeltaAngle(0f, transform.rotation.eulerAngles.x);
                 yAngle = transform.rotation.eulerAngles.y;
             }
         }
@@ -49,7 +49,7 @@ namespace CaltaLia {
         public override void Start() {
             base.Start();
 
-            xAngle = transform.rotation.eulerAngles.x;
+            xAngle = Mathf.DeltaAngle(0f, transform.rotation.eulerAngles.x);
             yAngle = transform.rotation.eulerAngles.y;
 
             // Set only after the angles are seeded from the current rotation.
