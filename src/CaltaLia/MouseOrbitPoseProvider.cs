@@ -64,7 +64,8 @@ namespace CaltaLia
         {
             if (target) this.target = target;
             // Starts the camera distance units behind the target, looking along its forward; a
-            // null target throws here.
+            // null target leaves the helper untouched.
+            if (!target) return;
             Vector3 position = target.position - target.forward * distance;
             internalTransform.position = position;
             internalTransform.forward = target.forward;

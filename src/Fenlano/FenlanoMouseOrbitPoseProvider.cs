@@ -76,6 +76,7 @@ namespace Fenlano
             {
                 fenlanoTarget = target;
             }
+            if (!fenlanoTarget) return;
 
             //Get the base
             Vector3 pos;
