@@ -136,12 +136,21 @@ namespace Fenlano.Tests
             proc.ConsumeFenlanoInput();
 
             // Only the first finger down steers; a second finger's moves are ignored.
+            int pairs = 0;
+            var pairEnds = new System.Collections.Generic.List<TouchInfo>();
+            GeneralInput.touchInput.OnDoubleTouchBegin += (a, b) => pairs++;
+            GeneralInput.touchInput.OnDoubleTouchEnd += t => pairEnds.Add(t);
             Touches(new Touch(0, new Vector2(500, 500), TouchPhase.Began));
             Touches(new Touch(0, new Vector2(500, 500), TouchPhase.Stationary), new Touch(1, new Vector2(800, 500), TouchPhase.Began));
             Touches(new Touch(0, new Vector2(500, 530), TouchPhase.Moved), new Touch(1, new Vector2(850, 500), TouchPhase.Moved));
             Touches(new Touch(0, new Vector2(500, 530), TouchPhase.Ended), new Touch(1, new Vector2(850, 500), TouchPhase.Ended));
             Touches();
             Near(new Vector2(0, 45), proc.GetCurrentInput());
+            // Two fingers lifting together leave no finger; a finger down while another lifts is no pair.
+            Touches(new Touch(2, new Vector2(500, 500), TouchPhase.Began), new Touch(3, new Vector2(800, 500), TouchPhase.Ended));
+            Touches();
+            Assert.Equal(1, pairs);
+            Assert.Equal(new TouchInfo[] { null }, pairEnds);
         }
 
         [Fact]

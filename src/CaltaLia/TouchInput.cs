@@ -211,6 +211,8 @@ namespace CaltaLia
 
                 if (!doubleTouchTracked)
                 {
+                    if (CountActiveTouches() < 2)
+                        return;
 
                     Touch touch0 = GetActiveTouch(0);
                     Touch touch1 = GetActiveTouch(1);
@@ -267,8 +269,9 @@ namespace CaltaLia
             // Stays null when neither tracked finger is found, so OnDoubleTouchEnd handlers can
             // receive null.
             TouchInfo touchInfo = null;
+            int activeCount = CountActiveTouches();
 
-            for (int i = 0; i < activeTouches.Length; i++)
+            for (int i = 0; i < activeTouches.Length && i < activeCount; i++)
             {
                 //fingers still touching
                 if (activeTouches[i].fingerId == fingerID0 || activeTouches[i].fingerId == fingerID1)
@@ -280,6 +283,18 @@ namespace CaltaLia
             }
 
             return touchInfo;
+        }
+
+        private int CountActiveTouches()
+        {
+            int count = 0;
+            for (int i = 0; i < Input.touchCount; i++)
+            {
+                TouchPhase phase = Input.GetTouch(i).phase;
+                if (phase != TouchPhase.Canceled && phase != TouchPhase.Ended)
+                    count++;
+            }
+            return count;
         }
 
         void SetTrackedTouches(Touch touch0, Touch touch1)
