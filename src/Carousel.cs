@@ -457,7 +457,8 @@ public class Carousel : MonoBehaviour,
 	{
 		// Set remaining offset.
 		if (instant) {
-			// Instant snaps shift all items at once, and remainingOffset is left as it was.
+			// Instant snaps shift all items at once, and any running spring is cleared.
+			remainingOffset = 0;
 			UpdatePositions (new Vector2 (-GetOffsetFromCenter (snapTarget), 0));
 		} else {
 			remainingOffset = -GetOffsetFromCenter (snapTarget);

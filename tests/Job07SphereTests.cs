@@ -51,6 +51,14 @@ namespace Fenlano.Tests
             Assert.Equal(Mathf.Lerp(0.07f, 1, progression[0].topSpeed), window.sliderTopSpeed.value, 4);
             Assert.Equal(Mathf.Lerp(0.07f, 1, progression[0].handling), window.sliderHandling.value, 4);
 
+            // An instant jump drops the spring of a step, so the item stays where it was put.
+            EngineLoop.RunFrame();
+            window.carousel.GoRight();
+            window.carousel.SetIndex(0);
+            float centred = Item(window, 0).rectTransform.anchoredPosition.x;
+            EngineLoop.RunFrames(60);
+            Assert.Equal(centred, Item(window, 0).rectTransform.anchoredPosition.x, 2);
+
             // A locked sphere cannot be chosen: Select recentres on the owned one.
             window.carousel.SetIndex(3);
             window.selectButton.button.onClick.Invoke();
