@@ -15,14 +15,14 @@ public static class ColorUtils {
 
     /// <summary>
     /// Expects h in degrees 0..360 and s, v in 0..1. For example h=120, s=1, v=1 gives pure green.
-    /// h=360 falls into the default case, which gives red.
+    /// h=360 wraps around to 0, which gives red.
     /// </summary>
     public static Color FromHSV(float h, float s, float v, float a = 1f) {
 		if(s == 0) {
 			return new Color(v,v,v,a);
 		}
 		// Normalize
-		float k = h / 60f;
+		float k = (h % 360f) / 60f;
 		int i = (int)k;
 		float f = k - i;
 		float p = v * (1f - s);
