@@ -667,9 +667,9 @@ namespace Fenlano
                     segmentProgress -= segmentLength;
                 }
 
-                // segmentProgress has already been reduced at the first boundary, so this distance
-                // is measured from the most recent node and not from the start of the path.
-                if (additionalStartNodeDistance > 0f && segmentProgress + stepDistance >= additionalStartNodeDistance)
+                // This distance is measured from the start of the path and not from the most
+                // recent node.
+                if (additionalStartNodeDistance > 0f && lengthTraveledCurrent >= additionalStartNodeDistance)
                 {
                     shouldCloseSegment = true;
                     // Set to -1 so each extra node is added at most once.
