@@ -25,6 +25,9 @@ public class EnergyBarDisplay : UIItem {
 	}
 
 	public void UpdateValues (int amount, int maxAmount, bool forceRefresh = false) {
+		if (showingNextUpgrade) {
+			maxAmount++;
+		}
 		if (this.amount != amount || this.maxAmount != maxAmount || forceRefresh) {
 			this.amount = amount;
 			this.maxAmount = maxAmount;
