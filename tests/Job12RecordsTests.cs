@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -99,6 +100,18 @@ namespace Fenlano.Tests
             Assert.Equal(new Vector3(0, 7.1f, 3), decoded.positions[1]);
             Assert.Equal(new Vector3(0.13f, 0, 0), decoded.angularVelocities[0]);
             Assert.Equal(Vector3.up, decoded.groundNormals[0]);
+
+            // Text written where the decimal separator is a comma reads back the same elsewhere.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            var commaCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            commaCulture.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = commaCulture;
+            string commaText = record.Encode();
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            var fromComma = new GameRecord(commaText);
+            CultureInfo.CurrentCulture = culture;
+            Assert.Equal(12.25f, fromComma.sphereTopSpeed);
+            Assert.Equal(63.456f, fromComma.gameTimeInSeconds, 3);
 
             foreach (string broken in new[] { "1#0#x", "", "1#1#1#1#1#5#3#1,2#1#3#0,0,0#1#3#0,1,0" })
             {

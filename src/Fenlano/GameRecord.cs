@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -61,11 +62,11 @@ namespace Fenlano
                 var parts = encoded.Split(delimiterProps);
                 formatVersion = int.Parse(parts[0]);
                 sphereModel = (FenlanoSphereModels)int.Parse(parts[1]);
-                // Parsing uses the current culture, as does formatting in Encode, so text written
-                // under one decimal separator may fail to parse under another.
-                sphereHandling = float.Parse(parts[2]);
-                sphereTopSpeed = float.Parse(parts[3]);
-                gameTimeInSeconds = float.Parse(parts[4]);
+                // Formatting in Encode uses the current culture, so parsing accepts either a comma
+                // or a dot as the decimal separator.
+                sphereHandling = float.Parse(parts[2].Replace(',', '.'), CultureInfo.InvariantCulture);
+                sphereTopSpeed = float.Parse(parts[3].Replace(',', '.'), CultureInfo.InvariantCulture);
+                gameTimeInSeconds = float.Parse(parts[4].Replace(',', '.'), CultureInfo.InvariantCulture);
 
                 positionRezolution = int.Parse(parts[5]);
                 positionPrecision = int.Parse(parts[6]);
