@@ -25,6 +25,8 @@ namespace Fenlano {
 		public static MeshStats GenerateMesh(bool isCollider, ref Mesh mesh) {
 			EditableMesh editMesh = null;
 			if (isCollider) {
+				editMesh = new EditableMesh (3);
+				GenerateCollider (ref editMesh);
 			} else { //Generate the EditableMesh for the renderer
 				// Submesh 0 holds sides, corner strips, margins and face corners. Submeshes 1 and
 				// 2 hold the middles of faces 0 and 1.
@@ -264,7 +266,7 @@ namespace Fenlano {
 				upNormal = Vector3.right;
 				break;
 			case 1:
-				upNormal = Vector3.down;
+				upNormal = Vector3.forward;
 				break;
 			case 2:
 				upNormal = Vector3.right;
