@@ -180,9 +180,9 @@ namespace Fenlano
 			switch (faceIndex)
 			{
 				case 0: faceUp = Vector3.right; break;
-				case 1: faceUp = Vector3.down; break;
+				case 1: faceUp = Vector3.forward; break;
 				case 2: faceUp = Vector3.right; break;
-				case 3: faceUp = Vector3.back; break;
+				case 3: faceUp = Vector3.up; break;
 				case 4: faceUp = Vector3.up; break;
 				case 5: faceUp = Vector3.forward; break;
 				default: break;
