@@ -172,8 +172,8 @@ namespace Fenlano
             // 2π·1·30/360 ≈ 0.524.
             float cpDist = 2 * Mathf.PI * cornerRadius * (90 / cornerRezolution) / 360;
             // This is the distance reported between the end of the inner corner and the start of
-            // the outer corner. It is taken from the width difference minus both corner radii.
-            float outLength = Mathf.Abs(widthIn - widthOut) / 2 - 2 * cornerRadius;
+            // the outer corner: half the width difference less both corner radii, as a length.
+            float outLength = Mathf.Abs((widthIn - widthOut) / 2 - 2 * cornerRadius);
             Edge3D edge;
             Point3D p;
             Point3D p2;
@@ -286,7 +286,7 @@ namespace Fenlano
             Vector2 point = Vector2.zero;
             Vector2 normal = Vector2.zero;
             float cpDist = 2 * Mathf.PI * cornerRadius * (90 / cornerRezolution) / 360;
-            float outLength = Mathf.Abs(widthIn - widthOut) / 2 - 2 * cornerRadius;
+            float outLength = Mathf.Abs((widthIn - widthOut) / 2 - 2 * cornerRadius);
             Edge3D edge;
             Point3D p;
             Point3D p2;
