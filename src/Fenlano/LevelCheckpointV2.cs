@@ -140,15 +140,10 @@ namespace Fenlano {
 		}
 
 		void RefreshMeshes () {
-			// With either source mesh unassigned, the cached level object is dropped and looked up
-			// again through levelObject.
+			// With either source mesh unassigned, the meshes are not rebuilt.
 			if ( originalMeshSide == null || originalMeshMiddle == null ) {
-				if ( this._levelObject != null) {
-					GameObject.DestroyImmediate(this._levelObject);
-				}
-				if ( levelObject == null ) {
-					Debug.LogError(this.name+"  LevelObject not created");
-				}
+				Debug.LogError(this.name+"  source mesh not assigned");
+				return;
 			}
 			if ( meshForMiddle == null ) {
 				meshForMiddle = new Mesh();
