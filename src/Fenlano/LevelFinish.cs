@@ -33,8 +33,10 @@ namespace Fenlano
                         tr = transform.Find("FinishPlatform");
 
                     if (tr != null)
+                    {
                         _levelObject = tr.gameObject;
-                    _levelObject.name = "LevelObject";
+                        _levelObject.name = "LevelObject";
+                    }
                 }
 
                 return _levelObject;
@@ -136,14 +138,11 @@ namespace Fenlano
 
         void RefreshMeshes()
         {
-            // Without source meshes the level object is destroyed and looked up again. An error is
-            // logged if nothing replaces it.
+            // Without source meshes the meshes are not rebuilt.
             if (originalMeshSide == null || originalMeshMiddle == null)
             {
-                if (_levelObject != null)
-                    DestroyImmediate(_levelObject);
-                if (levelObject == null)
-                    Debug.LogError(name + "  LevelObject not created");
+                Debug.LogError(name + "  source mesh not assigned");
+                return;
             }
 
             // The mesh instances are reused across refreshes, so repeated edits do not allocate a
