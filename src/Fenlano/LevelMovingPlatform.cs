@@ -409,7 +409,7 @@ namespace Fenlano {
 		}
 
 		public override OrientedPoint GetVisualAnchoringPoint(int surfaceIndex) {
-			return GetSurfacePoint(surfaceIndex, new Vector2(0.5f, startT), Space.World);
+			return GetSurfacePoint(surfaceIndex, new Vector2(0.5f, startDirection > 0 ? startT : 1 - startT), Space.World);
 		}
 		#endregion
 
