@@ -106,7 +106,15 @@ namespace Fenlano {
 		// IStorable implementation
 
 		public void Save() {
+			for (int i = 0; i < levels.Length; i++) {
+				for (int j = 0; j < levels [i].starTime.Length; j++) {
+					levels [i].starTime [j] /= 1000;
+				}
+			}
 			string settingsJSON = JsonUtility.ToJson(this, true);
+			for (int i = 0; i < levels.Length; i++) {
+				ConvertArraySecondsToMilliseconds (ref levels [i].starTime);
+			}
 			JsonSettingsManager.Save (settingsJSON, filename, path);
 		}
 
