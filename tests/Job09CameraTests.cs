@@ -157,24 +157,32 @@ namespace Fenlano.Tests
             proto.initialDistance = 150;
             var map = Object.Instantiate(prefab).GetComponent<MapCamera>();
 
-            // 200 x 200 map: at 60 degrees on a 16:9 screen the width fits at distance ~97.4, where
-            // the view is exactly as wide as the map (x pinned at 0) and 112 high (|y| <= 43.8).
+            // 200 x 200 map: at 60 degrees on a 16:9 screen the width fits at distance ~97.4. A
+            // small rect is shown from the closest distance, 90, where the view is 92.4 wide each
+            // side of its centre (|x| <= 7.6) and 52 high (|y| <= 48.0).
             map.SetLimits(new Rect(-100, -100, 200, 200));
             float fit = 100f / Mathf.Tan(CameraUtils.GetHorizontalFieldOfView(map.camera) / 2);
-            float yMax = 100f - fit * Mathf.Tan(30f * Mathf.Deg2Rad);
+            float xMax = 100f - 100f * 90f / fit, yMax = 100f - 90f * Mathf.Tan(30f * Mathf.Deg2Rad);
             map.GoTo(new Rect(50, 80, 10, 10));
             EngineLoop.RunFrames(40);
-            Near(new Vector3(0, yMax, -fit), map.transform.position, 0.01f);
+            Near(new Vector3(xMax, yMax, -90f), map.transform.position, 0.01f);
 
             // A finger drag upwards pulls the map with it (camera goes down) and blocks buttons
             // until the finger lifts.
             Input.SetTouches(new Touch(0, new Vector2(960, 500), TouchPhase.Began)); EngineLoop.RunFrame();
             Input.SetTouches(new Touch(0, new Vector2(960, 700), TouchPhase.Moved)); EngineLoop.RunFrames(5);
             Assert.True(map.transform.position.y < yMax - 5f, "y " + map.transform.position.y);
-            Assert.Equal(0f, map.transform.position.x, 2);
+            Assert.Equal(xMax, map.transform.position.x, 2);
             Assert.False(ui.eventSystem.enabled);
             Input.SetTouches(new Touch(0, new Vector2(960, 700), TouchPhase.Ended)); EngineLoop.RunFrame();
             Assert.True(ui.eventSystem.enabled);
+
+            // Two fingers closing by 50 px zoom out by 5 units, from 90 to 95.
+            Input.SetTouches(new Touch(0, new Vector2(860, 540), TouchPhase.Began), new Touch(1, new Vector2(1060, 540), TouchPhase.Began));
+            EngineLoop.RunFrame();
+            Input.SetTouches(new Touch(0, new Vector2(885, 540), TouchPhase.Moved), new Touch(1, new Vector2(1035, 540), TouchPhase.Moved));
+            EngineLoop.RunFrames(40);
+            Assert.Equal(-95f, map.transform.position.z, 2);
         }
 
         [Fact]

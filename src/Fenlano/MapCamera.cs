@@ -194,10 +194,10 @@ namespace Fenlano{
             float maxDistanceSetByHeight=GetDistanceBasedOnFOVAndDimension(camera.fieldOfView,limitsRect.height); //calcula o valor da menor distancia que a camera pode chegar em relacao aa altura do limitsRect
             float maxDistanceSetByWidth=GetDistanceBasedOnFOVAndDimension(CameraUtils.GetHorizontalFieldOfView(camera,true),limitsRect.width);
 
-            // Both bounds take the same value, so every clamp pins the distance to the smallest of
-            // the height fit, the width fit and maximumDistance, and pinching or scrolling is
-            // undone on the next ApplyLimits.
-            maxDistance=minDistance=Mathf.Min(new float[]{maxDistanceSetByHeight,maxDistanceSetByWidth,maximumDistance});
+            // The upper bound is the smallest of the height fit, the width fit and maximumDistance;
+            // the lower bound is minimumDistance, kept no higher than the upper bound.
+            maxDistance=Mathf.Min(new float[]{maxDistanceSetByHeight,maxDistanceSetByWidth,maximumDistance});
+            minDistance=Mathf.Min(minimumDistance,maxDistance);
         }
 
         /// <summary>
