@@ -210,6 +210,18 @@ namespace Fenlano.Tests
             level.ResetLevel();
             EngineLoop.RunFrames(5);
             Assert.Equal(Vector3.zero, platform.transform.position);
+
+            // Starting half way after a delay, it waits there, then covers the other half at the
+            // same speed.
+            platform.startT = 0.5f;
+            platform.startDelay = 0.5f;
+            level.ResetLevel();
+            EngineLoop.RunFrames(5);
+            level.StartLevel();
+            start = Time.fixedTime;
+            Assert.Equal(5f, xAt(0.4f), 3);
+            Assert.InRange(xAt(0.75f), 7f, 8f);
+            Assert.Equal(10f, xAt(1.2f), 3);
         }
 
         // Trampoline, temporary terrain, push object and object spawner against the level's

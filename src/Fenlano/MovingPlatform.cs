@@ -116,9 +116,6 @@ namespace Fenlano {
 				if ( action == ActionType.delay ) {
 					action = ActionType.move;
 					actionDuration = (1 - startT) * (startDirection > 0 ? forwardDuration : backwardsDuration);
-					// The start time is moved back by the part of the run already covered, so a
-					// later partial phase stays in step with a full one.
-					actionStartTime -= (startDirection > 0 ? forwardDuration : backwardsDuration) - actionDuration;
 				} else {
 					if ( action == ActionType.move ) {
 						var pauseDuration = currentDirection > 0 ? forwardPause : backwardsPause;
