@@ -123,6 +123,11 @@ namespace Fenlano.Tests
             Assert.Equal(3, ui.spawnSelector.transform.childCount);
             Click(ui.spawnSelector.transform, 1);
             Assert.Equal(new Vector3(20, 1, 0), gameplay.physicalSphere.transform.position);
+            // Top-speed button 7 of 0..14 is the middle of the stat scale; handling button 14 its top.
+            Click(ui.topSpeedSelector.transform, 7);
+            Click(ui.handlingSelector.transform, 14);
+            Assert.Equal((GameConfig.TOPSPEED_MIN + GameConfig.TOPSPEED_MAX) / 2, gameplay.physicalSphere.topSpeed, 3);
+            Assert.Equal(GameConfig.HANDLING_MAX, gameplay.physicalSphere.handling, 3);
 
             // Model button 1 is model 2 (Hornet): the Fireball view is replaced by a Hornet one.
             var oldView = gameplay.GetComponentInChildren<VisualSphereView>();

@@ -211,6 +211,8 @@ namespace Fenlano
 
 		private void OnTopSpeedButtonSelected(int index)
 		{
+			data.spheresProps[data.currentlySelected].topSpeed = index / 14f;
+			topSpeedSelector.Select(index);
 			SetAccelerationAndTopSpeedSelectors(data.currentlySelected);
 			Save();
 			FireSphereChanged();
@@ -218,6 +220,8 @@ namespace Fenlano
 
 		private void OnHandlongButtonSelected(int index)
 		{
+			data.spheresProps[data.currentlySelected].handling = index / 14f;
+			handlingSelector.Select(index);
 			SetAccelerationAndTopSpeedSelectors(data.currentlySelected);
 			Save();
 			FireSphereChanged();
@@ -250,8 +254,8 @@ namespace Fenlano
 				button.OnButtonSelected.AddListener(OnSphereButtonSelected);
 			}
 
-			// Fifteen top-speed and handling buttons; their index is not used by the handlers,
-			// which reapply the stored stats.
+			// Fifteen top-speed and handling buttons, the steps 0..14 of the 0..1 stat scale; the
+			// handlers store the chosen step for the current sphere and reapply the stats.
 			for(int i = 0; i < 15; i++)
 			{
 				SelectorButton topSpeedbutton = LoadSelectorButton(i);
