@@ -103,6 +103,15 @@ namespace Fenlano.Tests
             sound.SetBackgroundMusicState(BackgroundMusicState.Garage);  // same state: nothing restarts
             Assert.Equal(0.7f, garage.volume, 3);
 
+            // Back to the map before gameplay's fade-out ends: the map music plays on.
+            sound.SetBackgroundMusicState(BackgroundMusicState.Gameplay);
+            EngineLoop.RunFrames(10);
+            sound.SetBackgroundMusicState(BackgroundMusicState.Map);
+            EngineLoop.RunFrames(40);
+            Assert.True(menu.isPlaying && map.isPlaying);
+            Assert.Equal(0.8f, menu.volume, 3);
+            Assert.Equal(0.6f, map.volume, 3);
+
             sound.SetBackgroundMusicState(BackgroundMusicState.Gameplay);
             EngineLoop.RunFrames(40);
             Assert.False(menu.isPlaying || map.isPlaying || garage.isPlaying);

@@ -484,7 +484,7 @@ namespace Fenlano {
         void playMenuBackgroundLoopSource( bool play) {
 
             // Only the first menu-type state after gameplay or startup starts the sources; later
-            // menu states find it playing and leave it alone.
+            // menu states find it playing and leave it alone unless a fade on it is still running.
             if ( play && !menuBackgroundLoopSource.isPlaying ) {
                 DOTween.Kill(menuBackgroundLoopSource);
                 menuBackgroundLoopSource.volume = 0;
@@ -499,6 +499,11 @@ namespace Fenlano {
                 mapBackgroundSource.volume = 0;
                 mapBackgroundSource.Play();
                 
+                menuBackgroundLoopSource.DOFade(soundConfigurationHolder.MenuLoopSoundVolume, menuBackgroundSoundfadeInOutDuration);
+            } else if( play && DOTween.IsTweening(menuBackgroundLoopSource) ) {
+                // A fade-out from a previous switch to gameplay is cancelled before its OnComplete
+                // stops the loops, and the menu loop fades back in.
+                DOTween.Kill(menuBackgroundLoopSource);
                 menuBackgroundLoopSource.DOFade(soundConfigurationHolder.MenuLoopSoundVolume, menuBackgroundSoundfadeInOutDuration);
             } else if( !play && menuBackgroundLoopSource.isPlaying ) {
                 DOTween.Kill(menuBackgroundLoopSource);

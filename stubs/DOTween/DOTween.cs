@@ -96,6 +96,14 @@ namespace DG.Tweening
                 if (t.active && Equals(t.target, targetOrId)) { t.KillInternal(complete); n++; }
             return n;
         }
+
+        // Whether a tween whose target or id is the given object is alive (playing or paused, not complete).
+        public static bool IsTweening(object targetOrId)
+        {
+            foreach (var t in tweens)
+                if (t.active && !t.complete && Equals(t.target, targetOrId)) return true;
+            return false;
+        }
     }
 
     internal class DOTweenComponent : MonoBehaviour
