@@ -79,7 +79,7 @@ namespace Fenlano {
 		/// play impact sounds.
 		/// </summary>
 		void OnCollisionEnter () {
-			if ( !rigidbody.isKinematic ) {
+			if ( rigidbody != null && !rigidbody.isKinematic ) {
 				contactsCount += 1;
 
 				HandleCollision();
@@ -89,7 +89,7 @@ namespace Fenlano {
 		void OnCollisionExit () {
 			// The count never drops below zero, even when exits outnumber enters after a kinematic
 			// switch.
-			if ( !rigidbody.isKinematic && contactsCount > 0 ) {
+			if ( rigidbody != null && !rigidbody.isKinematic && contactsCount > 0 ) {
 				contactsCount -= 1;
 			}
 		}
