@@ -221,15 +221,23 @@ namespace Fenlano
         {
             // End game
             gameplay.FinishGame();
+            gameplay.OnSphereStart -= Gameplay_OnSphereStart;
             gameplay.OnSphereDeath -= GameMechanics_OnSphereDeath;
             gameplay.OnCheckpointV2Reached -= Gameplay_OnCheckpointV2Reached;
             gameplay.OnCheckpointReached -= Gameplay_OnCheckpointReached;
             gameplay.OnSpawnpointReached -= Gameplay_OnSpawnpointReached;
+            gameplay.OnKeyReached -= Gameplay_OnKeyReached;
+            gameplay.OnCollectableReached -= Gameplay_OnCollectableReached;
             gameplay.OnFinishReached -= Gameplay_OnFinishReached;
+            gameplay.OnSphereCollision -= Gameplay_OnSphereCollision;
 
             // Forget buttons
             shared.playtestUI.OnLevelSelected -= PlaytestUI_OnLevelSelected;
             shared.playtestUI.OnSpawnpointSelected -= PlaytestUI_OnSpawnpointSelected;
+            shared.playtestUI.OnSphereModelSelected -= PlaytestUI_OnSphereModelSelected;
+            shared.playtestUI.OnEnvironmentSelected -= PlaytestUI_OnEnvironmentSelected;
+            shared.playtestUI.OnSoundChanged -= PlaytestUI_OnSoundChanged;
+            shared.playtestUI.OnMusicChanged -= PlaytestUI_OnMusicChanged;
 
             base.Exit();
         }
@@ -349,6 +357,7 @@ namespace Fenlano
             {
                 gameplay.Deactivate();
                 shared.level.SetEnvironment(debugController.environment);
+                shared.level.OnSoundEmitterCreated += Level_OnSoundEmitterCreated;
                 shared.level.OnLoaded += Level_OnLoaded;
                 shared.level.Init();
             }
