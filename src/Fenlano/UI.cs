@@ -50,8 +50,7 @@ namespace Fenlano
             // OnLoaded fires.
             menuUI.mapScreen.map.Init();
 
-            // Static events that are never unsubscribed here, so a destroyed UI would still
-            // receive them.
+            // Static events; they are unsubscribed in OnDestroy.
             ScrollCamera.OnDragStarted += ScrollCamera_OnDragStarted;
             ScrollCamera.OnDragFinished += ScrollCamera_OnDragFinished;
 
@@ -137,6 +136,12 @@ namespace Fenlano
         private void ScrollCamera_OnDragFinished()
         {
             SetInteractable(true);
+        }
+
+        private void OnDestroy()
+        {
+            ScrollCamera.OnDragStarted -= ScrollCamera_OnDragStarted;
+            ScrollCamera.OnDragFinished -= ScrollCamera_OnDragFinished;
         }
     }
 }
