@@ -64,7 +64,14 @@ namespace Fenlano
 		{
 			// An instant show skips OnShowStarted, so registration happens here; it is checked
 			// before base.Show sets isVisible.
-			if(this.registeredWindow && instant && !this.isVisible)
+			if(this.shTransition == null)
+			{
+				if(!this.isVisible)
+				{
+					OnShowStarted();
+				}
+			}
+			else if(this.registeredWindow && instant && !this.isVisible)
 			{
 				UIWindowManager.Instance.RegisterOpenedWindow(this);
 			}
