@@ -65,6 +65,7 @@ namespace Fenlano
         {
             // Title height comes from the text's preferred size, so layout follows font size and
             // wrapping; zero when there is no title field.
+            if (titleField != null) titleField.fontSize = titleFontSize;
             var height = titleField != null ? titleField.GetPreferredValues().y : 0;
             // E.g. content 400x200 with a 44-high title: width 400+80=480, height
             // 24+44+20+200+40=328.
