@@ -75,7 +75,7 @@ public class UnitBar : MonoBehaviour {
 	public void StopBlinkingCurrentUnit () {
 		shouldBlinkCurrentUnit = false;
 
-		ClearBlinkingUnit(ref blinkingUnitCurrent, inactiveColor);
+		ClearBlinkingUnit(ref blinkingUnitCurrent, activeColor);
 	}
 
 	public void BlinkLastUnit (float interval = 0.1f) {
