@@ -216,7 +216,7 @@ namespace Fenlano {
 			float newT = Mathf.Lerp(start, finish, t);
 			int magnitude = Mathf.FloorToInt(newT);
 			newT -= magnitude;
-			float derivative = GetArcCosDerivative01(newT, degrees);
+			float derivative = GetArcCosDerivative01(newT, degrees) * (finish - start) * 2f;
 			derivative *= 0.5f;
 			return derivative;
 		}
@@ -225,7 +225,7 @@ namespace Fenlano {
 			float newT = Mathf.Lerp(start, finish, t);
 			int magnitude = Mathf.FloorToInt(newT);
 			newT -= magnitude;
-			float derivative = GetArcSinDerivative01(newT, degrees);
+			float derivative = GetArcSinDerivative01(newT, degrees) * (finish - start) * 2f;
 			derivative *= 0.5f;
 			return derivative;
 		}
