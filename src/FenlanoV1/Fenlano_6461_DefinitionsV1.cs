@@ -64,8 +64,9 @@ namespace FenlanoV1
         public void UpgradeEnergy(float energyMaxValue, float energyRechargeUnitsPerSecond)
         {
             ++levelEnergy;
-            // Raising the maximum does not touch currentEnergy, so the extra capacity fills only
+            // Energy so far is settled at the old rate and cap, so the extra capacity fills only
             // through recharge.
+            SetEnergy(GetCurrentEnergy());
             this.energyMaxValue = energyMaxValue;
             this.energyRechargeUnitsPerSecond = energyRechargeUnitsPerSecond;
         }
