@@ -33,10 +33,10 @@ namespace FenlanoV1
 		}
 
 		/// <summary>
-		/// The default filename here is "LevelSettingsData", not the field's "EconomySettingsData",
-		/// so callers relying on the default load the level file.
+		/// The default filename here matches the field's "EconomySettingsData",
+		/// so callers relying on the default load the economy file.
 		/// </summary>
-		public static v1_EconomySettingsData CreateInstance (string filename = "LevelSettingsData", string path = "")
+		public static v1_EconomySettingsData CreateInstance (string filename = "EconomySettingsData", string path = "")
 		{
 			v1_EconomySettingsData ret = new v1_EconomySettingsData ();
 			ret.path = path;
