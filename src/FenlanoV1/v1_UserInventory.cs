@@ -160,9 +160,9 @@ namespace FenlanoV1
             
             // Serialize DESERIALIZED spheres into SERIALIZABLE spheres without nulls 
             index = 0;
-            // Throws if spheres is null, which holds after deserializing data that had no
-            // serializedFenlanoSphereData.
-            int topSpheresIndex = spheres.Length;
+            // spheres is null after deserializing data that had no serializedFenlanoSphereData;
+            // it then counts as having no slots.
+            int topSpheresIndex = spheres != null ? spheres.Length : 0;
             serializedFenlanoSphereData = new v1_FenlanoSphereData[topSpheresIndex];
             for(int i=0; i<topSpheresIndex; i++)
             {
