@@ -242,10 +242,10 @@ public class ScrollCameraInputProvider : MonoBehaviour, IBeginDragHandler, IDrag
 	{
 
 		// Issue a drag end event to scroll camera.
-		scrollCamera.DragEnd (remainingTouch.position);
+		scrollCamera.DragEnd (remainingTouch != null ? remainingTouch.position : Vector2.zero);
 
 		// Enable again the first touch input in order to give the chance to continue the scroll with the remaining touch.
-		EnableOneTouchInput (true);
+		EnableOneTouchInput (oneTouchEnabled);
 	}
 
 	#endregion
