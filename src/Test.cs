@@ -35,8 +35,8 @@ public class Test : MonoBehaviour {
         // The box starts at the local position, so that point is always inside the result.
         localBounds.center = target.transform.localPosition;
 
-        // The corners are offsets from the origin and skip the mesh bounds' center, so an
-        // off-center mesh gives a shifted box.
+        // The corners are offsets from the mesh bounds' center, which is added back before
+        // each corner is transformed.
         Bounds meshBounds = target.sharedMesh.bounds;
 
         Vector3[] meshCorners = new Vector3[8];
@@ -50,7 +50,7 @@ public class Test : MonoBehaviour {
         meshCorners[7] = new Vector3(-meshBounds.extents.x, -meshBounds.extents.y, -meshBounds.extents.z);
 
         foreach(Vector3 corner in meshCorners){
-            Vector3 p = target.transform.TransformPoint(corner);
+            Vector3 p = target.transform.TransformPoint(meshBounds.center + corner);
             p = transform.InverseTransformPoint(p);
             localBounds.Encapsulate(p);
         }

@@ -146,7 +146,7 @@ namespace Fenlano {
             //For each corner
             for(int i = 0; i < corners.Length; i++) {
                 // - transform rotation
-                Vector3 extent = target.transform.TransformPoint(corners[i]);
+                Vector3 extent = target.transform.TransformPoint(meshBounds.center + corners[i]);
                 // - transform position, parent too
                 extent = parent.InverseTransformPoint(extent);
                 // encapsulate the bounding area
