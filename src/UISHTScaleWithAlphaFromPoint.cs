@@ -10,6 +10,7 @@ public class UISHTScaleWithAlphaFromPoint : UISHTScaleWithAlpha
 
     Vector3 startPosition;
     Vector3 finalPosition;
+    bool restingPositionCaptured;
 
     // ----------------------------------------------
     // MonoBehaviour functions
@@ -20,7 +21,14 @@ public class UISHTScaleWithAlphaFromPoint : UISHTScaleWithAlpha
 
         // Both positions capture the resting position, so there is no movement until
         // SetStartPosition is called.
+        CaptureRestingPosition();
+    }
+
+    private void CaptureRestingPosition()
+    {
+        if (restingPositionCaptured) return;
         finalPosition = startPosition = this.rectTransform.localPosition;
+        restingPositionCaptured = true;
     }
 
     // ----------------------------------------------
@@ -29,6 +37,7 @@ public class UISHTScaleWithAlphaFromPoint : UISHTScaleWithAlpha
     public override void SetTransitionValue(float value)
     {
         base.SetTransitionValue(value);
+        CaptureRestingPosition();
 
         // 0 places the object at the start point and 1 places it at its resting position.
         this.rectTransform.localPosition = Vector3.Lerp(startPosition, finalPosition, value);
