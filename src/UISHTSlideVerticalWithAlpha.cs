@@ -14,6 +14,7 @@ public class UISHTSlideVerticalWithAlpha : UIShowHideTransition
     public float yOffset = 100f;
     Vector2 initialAnchoredPosition;
     Vector2 finalAnchoredPosition;
+    bool positionsCaptured;
 
     // ----------------------------------------------
     // MonoBehaviour functions
@@ -22,10 +23,17 @@ public class UISHTSlideVerticalWithAlpha : UIShowHideTransition
     {
         this.canvasGroup = this.gameObject.GetOrAddComponent_<CanvasGroup>();
 
+        CapturePositions();
+    }
+
+    void CapturePositions()
+    {
+        if(this.positionsCaptured) return;
         this.initialAnchoredPosition = this.rectTransform.anchoredPosition;
-        // Positions are captured in Start, so the object must be at its resting place before the
-        // first transition.
+        // Positions are captured in Start or on the first transition, whichever comes first, so
+        // the object must be at its resting place before then.
         this.finalAnchoredPosition = this.rectTransform.anchoredPosition + Vector2.up * this.yOffset;
+        this.positionsCaptured = true;
     }
 
     // ----------------------------------------------
@@ -39,6 +47,8 @@ public class UISHTSlideVerticalWithAlpha : UIShowHideTransition
         {
             this.canvasGroup.alpha = value;
         }
+
+        CapturePositions();
 
         // At 0 the object sits yOffset higher (100 by default); at 1 it is back at its initial
         // position.
