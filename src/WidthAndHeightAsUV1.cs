@@ -40,12 +40,6 @@ public class WidthAndHeightAsUV1 : BaseMeshEffect
             UIVertex vert = UIVertex.simpleVert;
             vHelp.PopulateUIVertex(ref vert, i);
 
-            if (i == 0)
-            {
-                vert.position.x += 30;
-            }
-
-            vert.color = new Color32(255, 0, 0, 100);
             vert.uv1 = new Vector2(width, height);
             vert.uv2 = new Vector2(width, height);
             vert.tangent = new Vector4(width, height, 0, 0);
