@@ -147,7 +147,7 @@ namespace Fenlano.Tests
             EngineLoop.RunFrame();
         }
 
-        // Start applies isEnabled to the items (the mended slip passed the component's enabled);
+        // Start applies isEnabled to the items, not the component's own enabled;
         // a release in the bottom-left fifth toggles them; shadows flip on each enabling only.
         [Fact]
         public void DebugDisabler_StartAppliesIsEnabled_CornerTapToggles_ShadowsFlipOnEnable()
