@@ -73,7 +73,6 @@ namespace Fenlano
 
             if (titleField != null)
             {
-                titleField.fontSize = titleFontSize;
                 titleField.alignment = TextAlignmentOptions.Center;
                 titleField.rectTransform.sizeDelta = new Vector2(content.sizeDelta.x, height);
                 titleField.rectTransform.anchorMax = titleField.rectTransform.anchorMin = new Vector2(0.5f, 1);
