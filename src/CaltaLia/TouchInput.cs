@@ -166,8 +166,8 @@ namespace CaltaLia
 
         Touch[] GetActiveTouches()
         {
-            // Active touches are packed from index 0; the remaining slots keep default Touch
-            // values.
+            // Active touches are packed from index 0 and the array is cut to their count, so no
+            // default Touch (finger id 0) stands in for a lifted finger.
             Touch[] touches = new Touch[20];
             int touchIndex = 0;
 
@@ -181,6 +181,7 @@ namespace CaltaLia
                 }
             }
 
+            System.Array.Resize(ref touches, touchIndex);
             return touches;
         }
 
@@ -211,7 +212,7 @@ namespace CaltaLia
 
                 if (!doubleTouchTracked)
                 {
-                    if (CountActiveTouches() < 2)
+                    if (GetActiveTouches().Length < 2)
                         return;
 
                     Touch touch0 = GetActiveTouch(0);
@@ -269,9 +270,8 @@ namespace CaltaLia
             // Stays null when neither tracked finger is found, so OnDoubleTouchEnd handlers can
             // receive null.
             TouchInfo touchInfo = null;
-            int activeCount = CountActiveTouches();
 
-            for (int i = 0; i < activeTouches.Length && i < activeCount; i++)
+            for (int i = 0; i < activeTouches.Length; i++)
             {
                 //fingers still touching
                 if (activeTouches[i].fingerId == fingerID0 || activeTouches[i].fingerId == fingerID1)
@@ -283,18 +283,6 @@ namespace CaltaLia
             }
 
             return touchInfo;
-        }
-
-        private int CountActiveTouches()
-        {
-            int count = 0;
-            for (int i = 0; i < Input.touchCount; i++)
-            {
-                TouchPhase phase = Input.GetTouch(i).phase;
-                if (phase != TouchPhase.Canceled && phase != TouchPhase.Ended)
-                    count++;
-            }
-            return count;
         }
 
         void SetTrackedTouches(Touch touch0, Touch touch1)
