@@ -135,11 +135,11 @@ namespace Fenlano.Tests
             Near(new Vector2(90, 0), proc.GetCurrentInput());
             proc.ConsumeFenlanoInput();
 
-            // Only the first finger down steers; a second finger's moves are ignored.
             int pairs = 0;
             var pairEnds = new System.Collections.Generic.List<TouchInfo>();
             GeneralInput.touchInput.OnDoubleTouchBegin += (a, b) => pairs++;
             GeneralInput.touchInput.OnDoubleTouchEnd += t => pairEnds.Add(t);
+            // Only the first finger down steers; a second finger's moves are ignored.
             Touches(new Touch(0, new Vector2(500, 500), TouchPhase.Began));
             Touches(new Touch(0, new Vector2(500, 500), TouchPhase.Stationary), new Touch(1, new Vector2(800, 500), TouchPhase.Began));
             Touches(new Touch(0, new Vector2(500, 530), TouchPhase.Moved), new Touch(1, new Vector2(850, 500), TouchPhase.Moved));
