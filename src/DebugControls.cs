@@ -196,9 +196,7 @@ public class DebugControls : MonoBehaviour
 		if (showingMenu) {
 			int lastID = economy.GetLastUnlockedLevelID ();
 			if (GUI.Button (new Rect(Screen.width - standardButtonWidth, Screen.height - standardButtonHeight*11f, standardButtonWidth, standardButtonHeight), "Unlock Level " + (lastID+1))) {
-				// Checks that lastID + 2 has settings, not lastID + 1, so the final defined level
-				// cannot be unlocked this way.
-				if (economy.GetLevelSettings (lastID + 2) != null) {
+				if (economy.GetLevelSettings (lastID + 1) != null) {
 					LevelDefinition settings = economy.GetLevelSettings (lastID + 1);
 					economy.Debug_GetUserInvetory ().UnlockLevel (lastID + 1, economy.GetLevelSettings (lastID + 1).levelVersion);
 					economy.Debug_GetUserInvetory ().levelData [lastID + 1].bestTime = 0;

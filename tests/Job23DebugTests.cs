@@ -220,6 +220,12 @@ namespace Fenlano.Tests
             Assert.Equal(2, economy.GetLastUnlockedLevelID());
             Assert.Equal(economy.GetLevelSettings(1).GetTimeForStars(2), economy.GetUserLevelDetails(1).bestTime);
             Assert.Equal(2, economy.GetUserLevelDetails(1).stars);
+            for (int id = 3; id <= 10; id++) Press("Unlock Level " + id);   // the shipped data defines ten levels
+            Assert.Equal(10, economy.GetLastUnlockedLevelID());
+            Assert.Equal(2, economy.GetUserLevelDetails(9).stars);
+            Press("Unlock Level 11");       // past the last defined level: nothing happens
+            Assert.Equal(10, economy.GetLastUnlockedLevelID());
+            Assert.Equal(0, economy.GetUserLevelDetails(10).stars);
             Press("-");
             EngineLoop.RunFrame();
             Assert.False(controls.showingMenu || respawner.gameObject.activeSelf);
