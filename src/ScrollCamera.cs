@@ -170,7 +170,7 @@ public class ScrollCamera:MonoBehaviour {
         public void DragBegin(Vector3 inputPoint){
             if(interactable){
                 prevInputPoint=inputPoint;
-                prevInputEventUpdateTime=0;
+                prevInputEventUpdateTime=Time.time;
                 velocityX=0f;
                 haveInput=true;
                 dragStartFired=false;
@@ -189,8 +189,7 @@ public class ScrollCamera:MonoBehaviour {
                     velocityX=0f;
                 }else{
                     // Moving the finger right gives a negative velocity, so content follows the
-                    // finger; on the first move prevInputEventUpdateTime is 0, which makes the
-                    // interval the whole game time.
+                    // finger.
                     velocityX = (prev.x - cur.x) / (Time.time - prevInputEventUpdateTime);//related to the speed as of which the touch point goes distancia percorrida pelo tempo
                 }
                 

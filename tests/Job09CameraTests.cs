@@ -114,13 +114,19 @@ namespace Fenlano.Tests
             ScrollCamera.OnDragFinished += onFinish;
             try
             {
-                // Finger drags right: the map follows it, so the camera moves left.
+                // The map has been open a while; then a finger drags right: the map follows it, so
+                // the camera moves left, the first move as far as the next.
+                EngineLoop.RunFrames(120);
                 Input.SetTouches(new Touch(0, new Vector2(960, 540), TouchPhase.Began)); EngineLoop.RunFrame();
+                var steps = new float[7];
+                steps[0] = go.transform.position.x;
                 for (int i = 1; i <= 6; i++)
                 {
                     Input.SetTouches(new Touch(0, new Vector2(960 + 150 * i, 540), TouchPhase.Moved));
                     EngineLoop.RunFrame();
+                    steps[i] = go.transform.position.x;
                 }
+                Assert.Equal(steps[1] - steps[2], steps[0] - steps[1], 2);
                 Assert.True(go.transform.position.x < 5f - 1f, "x " + go.transform.position.x);
                 Assert.Equal(1, started);
                 Input.SetTouches(new Touch(0, new Vector2(1860, 540), TouchPhase.Ended)); EngineLoop.RunFrame();
