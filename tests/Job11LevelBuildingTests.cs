@@ -122,6 +122,21 @@ namespace Fenlano.Tests
             Assert.True(cp.triggerCollider.enabled && !finish.triggerCollider.enabled);
         }
 
+        // A dummy collectable shows its group's material; disabling the group fades that
+        // material to alpha 0.2, leaves the other groups as they are, and EnableAll restores it.
+        [Fact]
+        public void CollectableGroupMaterialsFadeAndRestore()
+        {
+            var dummy = new GameObject("CollectableDummy").AddComponent<CollectableDummy>();
+            dummy.renderer = dummy.gameObject.AddComponent<MeshRenderer>();
+            dummy.SetAppearanceForGroup(CollectableGroups.Group1);
+            CollectableGroupsHelper.SetEnabled(CollectableGroups.Group1, false);
+            Assert.Equal(0.2f, dummy.renderer.sharedMaterial.GetColor("_Color").a);
+            Assert.Equal(1f, CollectableGroupsHelper.GetMaterialForGroup(CollectableGroups.Group0).GetColor("_Color").a);
+            CollectableGroupsHelper.EnableAll();
+            Assert.Equal(1f, dummy.renderer.sharedMaterial.GetColor("_Color").a);
+        }
+
         // Edit-mode anchoring through LevelController.Refresh: one-sided and stale links are
         // repaired, children follow their anchor parent's surface point (turned 180° about Y),
         // spawnpoints are numbered across roots in chain order, and a cycle stops the refresh.
@@ -304,8 +319,9 @@ namespace Fenlano.Tests
             EngineLoop.RunFrame();
             Assert.Empty(spawner.GetComponentsInChildren<SpawnerBox>());
 
-            // A group past the last one has no material of its own (the default), not an error.
-            Assert.Null(CollectableGroupsHelper.GetMaterialForGroup(CollectableGroups.COUNT));
+            // A group past the last one gets the default material, as INVALID does, not an error.
+            Assert.Same(CollectableGroupsHelper.GetMaterialForGroup(CollectableGroups.INVALID),
+                CollectableGroupsHelper.GetMaterialForGroup(CollectableGroups.COUNT));
         }
     }
 }

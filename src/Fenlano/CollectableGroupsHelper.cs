@@ -16,7 +16,10 @@ namespace Fenlano
 			if (initialized)
 				return;
 
+			defaultMaterial = new Material(Shader.Find("Standard"));
 			materials = new Material[(int)CollectableGroups.COUNT];
+			for (int i = 0; i < materials.Length; i++)
+				materials[i] = new Material(defaultMaterial);
 
 			initialized = true;
 		}
